@@ -5,7 +5,6 @@ using AlsaNex.Common;
 using AlsaNex.Common.Abstraction;
 using AlsaNex.Common.Analytics;
 using AlsaNex.Common.Language;
-using AlsaNex.Common.LocalModels.EventArgs;
 using AlsaNex.Localization;
 using AlsaNex.Repository;
 using AlsaNex.View;
@@ -14,6 +13,7 @@ using AlsaNex.ViewModel.ChangePasswordWizard;
 using Syncfusion.Licensing;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace AlsaNex
 {
@@ -152,7 +152,7 @@ namespace AlsaNex
                 // the login screen.
                 if (!Settings.Default.LatestPageFaceBook && !Settings.Default.IsLastActivePageEnterRecoveryCode)
                 {
-                    var navigationPage = new NavigationPage(new LoginView());
+                    var navigationPage = new Xamarin.Forms.NavigationPage(new LoginView());
                     // Only affects iOS; the login screen never uses large titles.
                     navigationPage.On<Xamarin.Forms.PlatformConfiguration.iOS>().SetPrefersLargeTitles(false);
                     navigationPage.On<Xamarin.Forms.PlatformConfiguration.iOS>().SetLargeTitleDisplay(Xamarin.Forms

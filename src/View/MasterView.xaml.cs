@@ -4,7 +4,10 @@ namespace AlsaNex.View {
     using System;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
+    using Xamarin.Forms.PlatformConfiguration;
     using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+    using NavigationPage = Xamarin.Forms.NavigationPage;
+    using Application = Xamarin.Forms.Application;
     
     
     [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("View\\MasterView.xaml")]
@@ -62,6 +65,7 @@ namespace AlsaNex.View {
             MessagingCenter.Subscribe<AlsaNex.Repository.CatchService>(this, "UnAuthorized", (sender) => this.HandleUnAuthorized());
             MessagingCenter.Subscribe<AlsaNex.Repository.CatchService, string>(this, "GlobalError", (sender, args) => this.ShowErrorPopup(args));
             MessagingCenter.Subscribe<AlsaNex.ViewModel.Tournament.LatestCatchViewModel, System.Tuple<AlsaNex.Model.TournamentItem, AlsaNex.Model.LatestItem>>(this, "ShowDetailPage", (sender, args) => this.ChangeDetailPage(AlsaNex.ViewModel.MenuViewOption.CatchDetailPage, args));
+            MessagingCenter.Subscribe<AlsaNex.ViewModel.Tournament.UserDetailViewModel, System.Tuple<AlsaNex.Model.TournamentItem, AlsaNex.Model.LatestItem>>(this, "ShowDetailPage", (sender, args) => this.ChangeDetailPage(AlsaNex.ViewModel.MenuViewOption.CatchDetailPage, args));
             MessagingCenter.Subscribe<AlsaNex.ViewModel.PersonalViewModel, int>(this, "EditTournament", async (sender, args) => await this.EditTournament(args));
             MessagingCenter.Subscribe<AlsaNex.ViewModel.Tournament.TournamentBaseViewModel, int>(this, "ShowRegisterCatch", async (sender, args) => await this.ShowRegisterCatch(args));
             MessagingCenter.Subscribe<AlsaNex.ViewModel.Tournament.LatestCatchViewModel, int>(this, "EditCatch", async (sender, args) => await this.EditCatch(args, false));

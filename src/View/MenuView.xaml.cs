@@ -4,7 +4,6 @@ namespace AlsaNex.View {
     using System;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
     [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("View\\MenuView.xaml")]
     public partial class MenuView : Xamarin.Forms.ContentPage {

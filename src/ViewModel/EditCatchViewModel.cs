@@ -24,7 +24,7 @@ namespace AlsaNex.ViewModel
         private readonly int _catchId;
         private readonly ICatchService _catchService;
 
-        private readonly Tournament _emptyTournament;
+        private readonly Model.Contract.Tournament _emptyTournament;
         private AddPhotoControlViewModel _addPhotoControlViewModel;
         private string _registerErrorText;
         private string _lengthError;
@@ -36,7 +36,7 @@ namespace AlsaNex.ViewModel
         private string _weightOz;
         private string _length;
         private FishType _selectedFishtype;
-        private Tournament _selectedTournament;
+        private Model.Contract.Tournament _selectedTournament;
         private bool _errorTextVisible;
         private List<string> _filteredStoredBaits = new List<string>();
         private bool _showBaitAutoComplete;
@@ -48,13 +48,13 @@ namespace AlsaNex.ViewModel
             IsLoadedFromPersonalLog = isLoadedFromPersonalLog;
             _catchService = new CatchService();
             AvailableFishtypes = new System.Collections.ObjectModel.ObservableCollection<FishType>();
-            AvailableTournaments = new System.Collections.ObjectModel.ObservableCollection<Tournament>();
-            AllTournaments = new List<Tournament>();
+            AvailableTournaments = new System.Collections.ObjectModel.ObservableCollection<Model.Contract.Tournament>();
+            AllTournaments = new List<Model.Contract.Tournament>();
             AddPhotoViewModel = addPhotoUserControlViewModel;
 
             // Placeholder entry meaning "no competition". Its Id of -1 is how the save path tells
             // it apart from a real tournament, so real tournament ids must never be -1.
-            _emptyTournament = new Tournament { Name = AppResources.DontConnect, Id = -1 };
+            _emptyTournament = new Model.Contract.Tournament { Name = AppResources.DontConnect, Id = -1 };
         }
 
         public AddPhotoControlViewModel AddPhotoViewModel
@@ -83,11 +83,11 @@ namespace AlsaNex.ViewModel
 
         public bool UseImperialUnits => Settings.Default.UseImperialUnits ?? false;
 
-        public List<Tournament> AllTournaments { get; set; }
+        public List<Model.Contract.Tournament> AllTournaments { get; set; }
 
         public System.Collections.ObjectModel.ObservableCollection<FishType> AvailableFishtypes { get; set; }
 
-        public System.Collections.ObjectModel.ObservableCollection<Tournament> AvailableTournaments
+        public System.Collections.ObjectModel.ObservableCollection<Model.Contract.Tournament> AvailableTournaments
         {
             get;
             set;
@@ -357,7 +357,7 @@ namespace AlsaNex.ViewModel
             }
         }
 
-        public Tournament SelectedTournament
+        public Model.Contract.Tournament SelectedTournament
         {
             get => _selectedTournament;
             set
@@ -492,7 +492,7 @@ namespace AlsaNex.ViewModel
                 }
             }
 
-            Tournament selectedTournament;
+            Model.Contract.Tournament selectedTournament;
             if (Settings.Default.LatestSelectedTournament.HasValue)
             {
                 // A stored -1 means the user last chose "no competition".

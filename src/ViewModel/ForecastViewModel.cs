@@ -3,12 +3,10 @@ using System.Threading.Tasks;
 using AlsaNex.Common;
 using AlsaNex.Common.Helpers;
 using AlsaNex.Localization;
-using AlsaNex.Model.Enum;
 using AlsaNex.Repository;
 using AlsaNex.ViewModel.Base;
 using Microcharts;
 using SkiaSharp;
-using Entry = Microcharts.Entry;
 using ContractModel = AlsaNex.Model.Contract;
 using AlsaNex.Common.Extensions;
 

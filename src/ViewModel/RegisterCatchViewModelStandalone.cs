@@ -27,8 +27,8 @@ namespace AlsaNex.ViewModel
         private readonly int? _tournamentId;
         private readonly ICatchService _catchService;
         private readonly ILocationHelper _locationHelper;
-        private readonly Tournament _myLogTournament;
-        private readonly Tournament _noTournamentSelected;
+        private readonly Model.Contract.Tournament _myLogTournament;
+        private readonly Model.Contract.Tournament _noTournamentSelected;
 
         private AddPhotoControlViewModel _addPhotoControlViewModel;
 
@@ -48,7 +48,7 @@ namespace AlsaNex.ViewModel
         private bool _enableInput = true;
         private bool _tournamentSelectedError;
         private FishType _selectedFishtype;
-        private Tournament _selectedTournament;
+        private Model.Contract.Tournament _selectedTournament;
         private List<string> availableBaits;
 
         public RegisterCatchViewModelStandalone(AddPhotoControlViewModel addPhotoViewModel, int? tournamentId, bool defaultPersonalLog = false)
@@ -62,12 +62,12 @@ namespace AlsaNex.ViewModel
 
             AvailableFishtypes = new ObservableCollection<FishType>();
             AvailableBaits = Settings.Default.GetStoredBaits();
-            AvailableTournaments = new ObservableCollection<Tournament>();
-            AllTournaments = new List<Tournament>();
+            AvailableTournaments = new ObservableCollection<Model.Contract.Tournament>();
+            AllTournaments = new List<Model.Contract.Tournament>();
 
             // Id -1 marks the personal log entry; RegisterCatch saves to the personal log when the
             // selected competition has this id.
-            _myLogTournament = new Tournament
+            _myLogTournament = new Model.Contract.Tournament
             {
                 Name = AppResources.Mylog,
                 Id = -1,
@@ -75,7 +75,7 @@ namespace AlsaNex.ViewModel
 
             // Id -2 is the "choose" placeholder; RegisterCatch refuses to save while it is
             // selected.
-            _noTournamentSelected = new Tournament
+            _noTournamentSelected = new Model.Contract.Tournament
             {
                 Name = AppResources.ChoosePicker,
                 Id = -2,
@@ -137,7 +137,7 @@ namespace AlsaNex.ViewModel
 
         public bool HasWeightError => !string.IsNullOrEmpty(WeightError);
 
-        public List<Tournament> AllTournaments { get; set; }
+        public List<Model.Contract.Tournament> AllTournaments { get; set; }
 
         public ICommand ReturnKeyboardCommand
         {
@@ -364,7 +364,7 @@ namespace AlsaNex.ViewModel
             {
                 if (!string.IsNullOrEmpty(WeightLbs) || !string.IsNullOrEmpty(WeightOz))
                 {
-                    Weight = WeightLbs.LbAndOzToGram(WeightOz);
+                    Weight = UnitExtensions.LbAndOzToGram(WeightLbs, WeightOz);
                 }
             }
 
@@ -520,7 +520,7 @@ namespace AlsaNex.ViewModel
 
         public ObservableCollection<FishType> AvailableFishtypes { get; set; }
 
-        public ObservableCollection<Tournament> AvailableTournaments { get; set; }
+        public ObservableCollection<Model.Contract.Tournament> AvailableTournaments { get; set; }
 
         /// <summary>
         /// Rebuilds the competition list after the species changes. The early return skips the
@@ -612,7 +612,7 @@ namespace AlsaNex.ViewModel
             }
 
             FishType selectedFishtype;
-            Tournament selectedTournament;
+            Model.Contract.Tournament selectedTournament;
             // With no competition given, species choice falls back to the last stored species,
             // then to the first one alphabetically. SelectedFishtype is dereferenced below, so an
             // empty species list would throw.
@@ -727,7 +727,7 @@ namespace AlsaNex.ViewModel
             }
         }
 
-        public Tournament SelectedTournament
+        public Model.Contract.Tournament SelectedTournament
         {
             get => _selectedTournament;
             set

@@ -5,7 +5,7 @@ namespace AlsaNex.Common.CustomControls
     /// <summary>
     /// Placeholder view for a native ad that a platform renderer draws using AdUnitId.
     /// </summary>
-    public class CustomAdView : View
+    public class CustomAdView : Xamarin.Forms.View
     {
         /// <summary>
         /// The default ad unit id is the empty string.

@@ -1,7 +1,6 @@
 using AlsaNex.Model.Contract;
 using AlsaNex.Repository;
 using AlsaNex.ViewModel.Base;
-using AlsaNex.Views.ChangePasswordWizard;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using System.Windows.Input;

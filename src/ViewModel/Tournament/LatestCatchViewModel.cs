@@ -11,7 +11,6 @@ using AlsaNex.Model.Contract;
 using AlsaNex.Repository;
 using Xamarin.Forms;
 using Xamarin.Forms.Extended;
-using AlsaNex.Common.Data;
 
 namespace AlsaNex.ViewModel.Tournament
 {

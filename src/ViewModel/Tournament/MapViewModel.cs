@@ -1,12 +1,10 @@
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using AlsaNex.Common;
-using AlsaNex.Common.Data;
 using AlsaNex.Common.Language;
 using AlsaNex.Localization;
 using AlsaNex.Model;
 using AlsaNex.Model.Contract;
-using AlsaNex.Model.Extensions;
 using AlsaNex.Repository;
 using Syncfusion.XForms.Buttons;
 using AlsaNex.Common.Extensions;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using AlsaNex.Common;
-using AlsaNex.Common.Data;
 using AlsaNex.Common.Extensions;
 using AlsaNex.Common.Types;
 using AlsaNex.Model;

@@ -25,8 +25,27 @@ namespace AlsaNex.ViewModel.Tournament
         private TournamentItem _tournamentItem;
         private string _title;
         private string _selectedImageUrl;
+        private LatestItem _selectedCatch;
 
         public SmartCollection<LatestItem> TopFishlist { get; set; }
+
+        /// <summary>
+        /// A selection opens the catch's detail page and is then reset, as in the latest list.
+        /// </summary>
+        public LatestItem SelectedCatch
+        {
+            get => _selectedCatch;
+            set
+            {
+                _selectedCatch = value;
+                if (value != null)
+                {
+                    MessagingCenter.Send(this, "ShowDetailPage", new Tuple<TournamentItem, LatestItem>(TournamentItem, value));
+                    SelectedCatch = null;
+                }
+                OnPropertyChanged(nameof(SelectedCatch));
+            }
+        }
         public UserDetailViewModel(ICatchService catchService, TournamentItem tournamentModel, StandingItem standingItem) : base(tournamentModel)
         {
             _catchService = catchService;
