@@ -57,7 +57,7 @@ namespace AlsaNex.Common
 
         public string FishforgoldApiKey { get { return "<BACKEND_API_KEY>"; } }
 
-        public string BackendBaseUri { get { return "https://backend.example/"; } }
+        public string BackendBaseUri { get { return Environment.GetEnvironmentVariable("ALSANEX_BACKEND_URI") ?? "https://backend.example/"; } }
 
         public string BingAPIKey { get { return "<BING_MAPS_API_KEY>"; } }
 

@@ -124,5 +124,13 @@ namespace AlsaNex.Localization
         public static string Weight => ResourceManager.GetString("Weight", resourceCulture);
         public static string West => ResourceManager.GetString("West", resourceCulture);
         public static string Yes => ResourceManager.GetString("Yes", resourceCulture);
+        public static string FishingForecastHeadline => ResourceManager.GetString("FishingForecastHeadline", resourceCulture);
+        public static string OnBoardingSubHeadline => ResourceManager.GetString("OnBoardingSubHeadline", resourceCulture);
+        public static string Share => ResourceManager.GetString("Share", resourceCulture);
+        public static string Hide => ResourceManager.GetString("Hide", resourceCulture);
+        public static string LoginFailed => ResourceManager.GetString("LoginFailed", resourceCulture);
+        public static string InvalidEmail => ResourceManager.GetString("InvalidEmail", resourceCulture);
+        public static string PasswordsNotEqual => ResourceManager.GetString("PasswordsNotEqual", resourceCulture);
+        public static string EmailAlreadyExists => ResourceManager.GetString("EmailAlreadyExists", resourceCulture);
     }
 }

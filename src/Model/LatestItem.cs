@@ -158,7 +158,7 @@ namespace AlsaNex.Model
 
             ShowWeatherInfo = true;
             WeatherTemperature = UnitExtensions.TemperatureToLocal(weather.Temperature);
-            WeatherWind = UnitExtensions.WindToLocal(weather.WindSpeed, UnitExtensions.WindDegreesToText(weather.WindDirection));
+            WeatherWind = UnitExtensions.WindToLocal(weather.WindSpeed * 0.44704m, UnitExtensions.WindDegreesToText(weather.WindDirection));
             WeatherBarometer = UnitExtensions.BarometerToLocal(weather.Pressure);
 
             if (weather.Cloudiness > cloudyLimit)

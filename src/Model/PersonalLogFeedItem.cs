@@ -61,15 +61,13 @@ namespace AlsaNex.Model
         }
 
         /// <summary>
-        /// Prefers weight; with no weight, Length must have a value or Length.Value throws.
+        /// Prefers weight; with no weight, the length in the chosen unit.
         /// </summary>
         public string WeightLengthDescription
         {
             get
             {
-                // Length goes through WithLengthUnit without ToInch, unlike GetTitle, so the two
-                // can show different numbers for the same catch.
-                return !Weight.HasValue ? Length.Value.ToString().WithLengthUnit() : Weight.WeightToLocal();
+                return !Weight.HasValue ? Length.ToInch().ToString().WithLengthUnit() : Weight.WeightToLocal();
             }
         }
 

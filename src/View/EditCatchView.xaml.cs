@@ -7,12 +7,24 @@ using AlsaNex.Common;
 using AlsaNex.Common.CustomControls;
 using AlsaNex.Common.Language;
 using AlsaNex.UserControls.Photo;
+using AlsaNex.ViewModel;
 
 namespace AlsaNex.View
 {   
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EditCatchView : ContentPage
 	{
+		private readonly EditCatchViewModel _viewModel;
+		private bool _firstLoad = true;
+		private Entry TextboxWeight;
+		private Entry TextboxLbs;
+		private Entry TextboxOz;
+		private Entry TextboxLength;
+		private Entry TextboxBait;
+		private Entry TextboxNote;
+		private Grid GridReg;
+		private ScrollView ScrollViewRegEdit;
+
 		/// <summary>
 		/// Every binding below is given only as a path. Nothing resolves until a BindingContext
 		/// exposing these names is assigned to the page.
@@ -20,6 +32,27 @@ namespace AlsaNex.View
 		public EditCatchView ()
 		{
 			InitializeComponent ();
+		}
+
+		public EditCatchView (AddPhotoControlViewModel addPhotoViewModel, int catchId, bool isLoadedFromPersonalLog)
+		{
+			InitializeComponent ();
+			_viewModel = new EditCatchViewModel (addPhotoViewModel, catchId, isLoadedFromPersonalLog);
+			BindingContext = _viewModel;
+		}
+
+		protected override async void OnAppearing ()
+		{
+			// Loads on the first appearance only: the lists first, then the catch, which selects its
+			// own species in them.
+			if (_firstLoad)
+			{
+				_firstLoad = false;
+				await _viewModel.PopulateTouramentsAndFishtypes ();
+				await _viewModel.LoadExistingCatch ();
+			}
+
+			base.OnAppearing ();
 		}
 
 		private void InitializeComponent ()

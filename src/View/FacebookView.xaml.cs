@@ -25,6 +25,7 @@ namespace AlsaNex.View
             BindingContext = _viewModel;
 
             InitializeComponent();
+            Browser.Source = _viewModel.FacebookLoginUri;
             Browser.Navigated += Browser_Navigated;
         }
 

@@ -133,7 +133,7 @@ namespace AlsaNex.View {
             
             if ((Application.Current.MainPage is LoginView) == false) {
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(() => {
-                    var navPage = new NavigationPage(new LoginView());
+                    Application.Current.MainPage = new NavigationPage(new LoginView());
                 });
             }
         }

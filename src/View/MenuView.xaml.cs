@@ -5,7 +5,6 @@ namespace AlsaNex.View {
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("View\\MenuView.xaml")]
     public partial class MenuView : Xamarin.Forms.ContentPage {
         private readonly AlsaNex.ViewModel.MenuViewModel _viewModel;
         
@@ -30,10 +29,5 @@ namespace AlsaNex.View {
                 this._viewModel.Logout();
             }
         } 
-
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private void InitializeComponent() {
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(MenuView));
-        }
     }
 }

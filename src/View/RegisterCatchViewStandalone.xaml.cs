@@ -1,6 +1,7 @@
 using AlsaNex.Common.CustomControls;
 using AlsaNex.Common.Language;
 using AlsaNex.UserControls.Photo;
+using AlsaNex.ViewModel;
 using Syncfusion.SfAutoComplete.XForms;
 using Syncfusion.XForms.PopupLayout;
 using Syncfusion.XForms.ProgressBar;
@@ -13,9 +14,47 @@ namespace AlsaNex.View
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RegisterCatchViewStandaloneView : ContentPage
     {
+        private readonly RegisterCatchViewModelStandalone _viewModel;
+        private bool _firstLoad = true;
+        private ScrollView ScrollViewReg;
+        private StackLayout GridReg;
+        private Entry TextboxWeight;
+        private Entry TextboxLbs;
+        private Entry TextboxOz;
+        private Entry TextboxLength;
+        private Entry TextboxNote;
+        private SfAutoComplete TextboxBait;
+        private SfPopupLayout popUpLayout;
+
         public RegisterCatchViewStandaloneView()
         {
             InitializeComponent();
+        }
+
+        public RegisterCatchViewStandaloneView(AddPhotoControlViewModel addPhotoViewModel, int? tournamentId, bool defaultPersonalLog)
+        {
+            InitializeComponent();
+            _viewModel = new RegisterCatchViewModelStandalone(addPhotoViewModel, tournamentId, defaultPersonalLog);
+            BindingContext = _viewModel;
+
+            // Only this page's view model scrolls it, so the competition error comes into view.
+            MessagingCenter.Subscribe<RegisterCatchViewModelStandalone>(this, "ScrollToTop", sender =>
+            {
+                Device.BeginInvokeOnMainThread(async () => await ScrollViewReg.ScrollToAsync(0, 0, true));
+            }, _viewModel);
+        }
+
+        protected override async void OnAppearing()
+        {
+            // Loads on the first appearance only, since loading resets the species and competition
+            // picks.
+            if (_firstLoad)
+            {
+                _firstLoad = false;
+                await _viewModel.PopulateTouramentsAndFishtypes();
+            }
+
+            base.OnAppearing();
         }
 
         /// <summary>
@@ -281,6 +320,27 @@ namespace AlsaNex.View
             // in the caller's cast, so every key used here must exist in the application
             // resources.
             return Application.Current.Resources[key];
+        }
+
+        /// <summary>
+        /// Builds the body of the error popup, which takes the popup layout's binding context.
+        /// </summary>
+        private class PopupContentTemplate
+        {
+            public object[] parentValues;
+            public object root;
+
+            public object LoadDataTemplate()
+            {
+                var errorLabel = new Label
+                {
+                    Style = (Style)Resource("ErrorStyle"),
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    HorizontalOptions = LayoutOptions.FillAndExpand
+                };
+                errorLabel.SetBinding(Label.TextProperty, "RegisterErrorText");
+                return errorLabel;
+            }
         }
     }
 }

@@ -606,6 +606,7 @@ namespace AlsaNex.ViewModel
         {
             var tournamentModeItems = await GetTournamentModes();
 
+            TournamentModes.Clear();
             foreach (var item in tournamentModeItems)
             {
                 TournamentModes.Add(item);

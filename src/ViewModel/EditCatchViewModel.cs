@@ -540,6 +540,7 @@ namespace AlsaNex.ViewModel
             ShowOrHideError(null);
 
             var catchItem = await _catchService.GetCatch(_catchId);
+            SelectedFishtype = AvailableFishtypes.FirstOrDefault(f => f.Id == catchItem.Fishtype.Id);
 
             if (UseImperialUnits)
             {

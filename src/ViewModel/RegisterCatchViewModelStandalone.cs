@@ -511,8 +511,8 @@ namespace AlsaNex.ViewModel
                 success = false;
             }
 
-            // SaveBait may have added a bait, so the bait list is refreshed for the picker.
-            OnPropertyChanged(nameof(AvailableBaits));
+            // SaveBait may have added a bait, so the stored list is read again for the suggestions.
+            AvailableBaits = Settings.Default.GetStoredBaits();
             this.EnableInput = true;
             this.ShowIndicator = false;
             return success;

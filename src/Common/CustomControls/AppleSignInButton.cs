@@ -12,9 +12,12 @@ namespace AlsaNex.Common.CustomControls
         {
             Text = Localization.AppResources.SignupWithApple;
             BorderWidth = 1;
+            Clicked += AppleSignInButton_Clicked;
+            ApplyButtonStyle();
+        }
 
-            // The style is applied in the constructor, so it always uses the default ButtonStyle;
-            // a value set later has no effect on the look.
+        private void ApplyButtonStyle()
+        {
             switch (ButtonStyle)
             {
                 case AppleSignInButtonStyle.Black:
@@ -44,7 +47,13 @@ namespace AlsaNex.Common.CustomControls
             }
         }
 
-        public AppleSignInButtonStyle ButtonStyle { get; set; }
+        private AppleSignInButtonStyle _buttonStyle;
+
+        public AppleSignInButtonStyle ButtonStyle
+        {
+            get => _buttonStyle;
+            set { _buttonStyle = value; ApplyButtonStyle(); }
+        }
 
         private void AppleSignInButton_Clicked(object sender, EventArgs e)
         {
@@ -60,10 +69,6 @@ namespace AlsaNex.Common.CustomControls
             SignIn?.Invoke(sender, e);
         }
 
-        /// <summary>
-        /// Removes the Clicked handler; the constructor never adds it, so this has no effect on its
-        /// own.
-        /// </summary>
         public void Dispose()
         {
             Clicked -= AppleSignInButton_Clicked;

@@ -19,7 +19,6 @@ using Location = Xamarin.Essentials.Location;
 
 namespace AlsaNex.View.PersonalLog
 {
-    [XamlFilePath("View\\PersonalLog\\PersonalLogMapView.xaml")]
     public partial class PersonalLogMapView : Xamarin.Forms.ContentPage
     {
         private readonly PersonalLogMapViewModel _viewmodel;

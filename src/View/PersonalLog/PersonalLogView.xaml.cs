@@ -107,6 +107,9 @@ namespace AlsaNex.View.PersonalLog
                 MenuItem delete = new MenuItem { Text = AppResources.Delete, CommandParameter = data.CatchItem.Catch.Id, IsDestructive = true };
                 delete.Clicked += OnDelete;
                 viewCell.ContextActions.Add(delete);
+                MenuItem edit = new MenuItem { Text = AppResources.Edit, CommandParameter = data.CatchItem.Catch.Id };
+                edit.Clicked += (o, args) => _viewmodel.EditCatch((int)((MenuItem)o).CommandParameter);
+                viewCell.ContextActions.Add(edit);
             }
         }
 

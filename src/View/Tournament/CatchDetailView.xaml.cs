@@ -44,10 +44,7 @@ namespace AlsaNex.View.Tournament
         protected override async void OnAppearing()
         {
             await GoogleAnalyticsHelper.Track("DetailCatchView");
-            // ShowMap is not awaited, so it can still be waiting on the permission check when
-            // FirstOrDefault runs below. In that case no pin is found yet and the map is not
-            // centered.
-            ShowMap();
+            await ShowMap();
 
             // Center map on pin
             var mapPin = MyMap.Pins.FirstOrDefault();

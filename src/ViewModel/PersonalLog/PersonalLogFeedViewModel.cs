@@ -56,6 +56,11 @@ namespace AlsaNex.ViewModel.PersonalLog
             MessagingCenter.Send(this, "ShowRegisterCatch", -1);
         }
 
+        public void EditCatch(int id)
+        {
+            MessagingCenter.Send(this, "EditCatch", id);
+        }
+
         public bool ShowEmptyResult
         {
             get => _showEmptyResult;
@@ -187,12 +192,7 @@ namespace AlsaNex.ViewModel.PersonalLog
 
             var result = await _catchService.GetUserLog(page, pageSize);
 
-            // Any empty page, including a later one, sets the empty state, even if earlier pages
-            // were loaded.
-            if (result.Any())
-                ShowEmptyResult = false;
-            else
-                ShowEmptyResult = true;
+            ShowEmptyResult = page == 1 && !result.Any();
 
 
             // A short page means the end of the log. Because the page index repeats, the same last

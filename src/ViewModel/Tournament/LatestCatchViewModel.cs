@@ -508,12 +508,13 @@ namespace AlsaNex.ViewModel.Tournament
             var catches = await _catchService.GetTournamentCatchesAsync(TournamentModel.Id, page, pageSize);
             var latestItems = new List<LatestItem>();
             var counter = 0;
+            var lastUpdatedItem = Settings.Default.LastUpdatedItem;
             foreach (var item in catches)
             {
                 // A catch counts as new only once a last-seen time exists, so on the very first
                 // load nothing is flagged as new.
-                var isNew = Settings.Default.LastUpdatedItem.HasValue &&
-                            item.Registered.ToLocalTime() > Settings.Default.LastUpdatedItem.Value;
+                var isNew = lastUpdatedItem.HasValue &&
+                            item.Registered.ToLocalTime() > lastUpdatedItem.Value;
 
                 var catcher = TournamentModel.Participants.FirstOrDefault(p => p.UserId == item.UserId);
 
