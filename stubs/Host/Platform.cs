@@ -64,7 +64,7 @@ namespace AlsaNex.Host
 
         public bool IsInvokeRequired => false;
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
-        public string RuntimePlatform { get; } = Environment.GetEnvironmentVariable("ALSANEX_PLATFORM") == "iOS" ? Device.iOS : Device.Android;
+        public string RuntimePlatform => Environment.GetEnvironmentVariable("ALSANEX_PLATFORM") == "iOS" ? Device.iOS : Device.Android;
         public void BeginInvokeOnMainThread(Action action) => action();
         public Ticker CreateTicker() => new TimerTicker();
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
