@@ -201,6 +201,7 @@ namespace AlsaNex
                 Settings.Default.CurrentUserName = catcher.ToNickname();
                 Settings.Default.CurrentUserCustomProfileImage = catcher.CustomProfileImage;
                 Settings.Default.ShowAds = catcher.ShowAd;
+                MessagingCenter.Send(this, "UserRefreshed");
             });
         }
         
@@ -225,6 +226,7 @@ namespace AlsaNex
                 Settings.Default.CurrentUserName = catcher.ToNickname();
                 Settings.Default.CurrentUserCustomProfileImage = catcher.CustomProfileImage;
                 Settings.Default.ShowAds = catcher.ShowAd;
+                MessagingCenter.Send(this, "UserRefreshed");
             });
         }
 
@@ -237,6 +239,7 @@ namespace AlsaNex
                 Settings.Default.ShowAds = catcher.ShowAd;
                 Settings.Default.CurrentUserName = catcher.ToNickname();
                 Settings.Default.CurrentUserCustomProfileImage = catcher.CustomProfileImage;
+                MessagingCenter.Send(this, "UserRefreshed");
             });
         }
     }

@@ -47,6 +47,11 @@ namespace AlsaNex.ViewModel
             // The settings flyout can change which tournaments are listed while this page stays
             // on screen, so it does not appear again.
             MessagingCenter.Subscribe<SettingsViewModel>(this, "SettingsChanged", async sender => await LoadAsync());
+
+            // The start refreshes the user in the background, often after this page has shown
+            // the stored name.
+            MessagingCenter.Subscribe<App>(this, "UserRefreshed",
+                sender => Device.BeginInvokeOnMainThread(() => OnPropertyChanged(nameof(UserName))));
         }
 
         public ICommand ShowMenuCommand { get; }

@@ -44,8 +44,9 @@ namespace AlsaNex.ViewModel
             }
         }
 
-        private void Search(string searchTerm)
+        private async void Search(string searchTerm)
         {
+            SearchResultList = new ObservableCollection<Catcher>(await _catchService.SearchCatcher(searchTerm));
         }
     }
 }

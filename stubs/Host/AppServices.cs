@@ -3,6 +3,7 @@
 using System;
 using System.Buffers.Text;
 using System.Globalization;
+using System.IO;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using AlsaNex.Common.Abstraction;
@@ -49,15 +50,23 @@ namespace AlsaNex.Host
         public void Clear() { }
     }
 
-    // Sign in with Apple can't be had here: a stand-in user "Apple User" signs in with fresh one-time codes.
+    // Sign in with Apple can't be had here: this phone's stand-in user "Apple User" signs in, one user across
+    // sign-ins as a real Apple account is, by a code kept in the data folder (Backend keys the Apple user on it).
     class AppleSignIn : IAppleSignInService
     {
         public bool Callback(string url) => false;
 
         public Task<AppleAccountEx> SignInAsync() => Task.FromResult(new AppleAccountEx
         {
-            AuthorizationCode = Code(), RawIdToken = Code(), Firstname = "Apple", Lastname = "User"
+            AuthorizationCode = UserCode(), RawIdToken = Code(), Firstname = "Apple", Lastname = "User"
         });
+
+        static string UserCode()
+        {
+            var file = Path.Combine(Platform.DataFolder, "apple-user");
+            if (!File.Exists(file)) File.WriteAllText(file, Code());
+            return File.ReadAllText(file);
+        }
 
         static string Code() => Base64Url.EncodeToString(RandomNumberGenerator.GetBytes(24));
     }

@@ -1,6 +1,7 @@
 // The stand-in phone platform (stubs/Host): a text screen in place of a head's renderers. It prints the page on
 // screen (title, tabs, toolbar, the visible elements, an open popup, a pending alert) and turns input lines into
-// what a user does on a phone: tap, type, pick, toggle, switch tab, open the menu, press back, answer an alert.
+// what a user does on a phone: tap, type, pick, toggle, switch tab, open the menu, press back, answer an alert,
+// pull the list down to refresh it (`pull`).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -173,7 +174,8 @@ namespace AlsaNex.Host
                     return null;
                 case "back": return Back();
                 case "answer": return Answer(arg);
-                default: return "unknown input; use tap, type, pick, toggle, tab, menu, back, answer, quit";
+                case "pull": return Run(targets.FirstOrDefault(t => t.Kind == "pull"), null, "a list to pull");
+                default: return "unknown input; use tap, type, pick, toggle, tab, menu, back, answer, pull, quit";
             }
         }
 
@@ -405,7 +407,7 @@ namespace AlsaNex.Host
             {
                 case SfTextInputLayout layout:
                     if (layout.InputView != null) Walk(layout.InputView, Text(layout.Hint), tap);
-                    if (layout.HasError && Text(layout.ErrorText) != "") Line("  ! " + Text(layout.ErrorText));
+                    if (layout.HasError) Line("  ! " + (Text(layout.ErrorText) != "" ? Text(layout.ErrorText) : "(marked in error)"));
                     return;
                 case SfPopupLayout popup:
                     if (!popup.IsOpen || popup.Content == null) return;
@@ -418,6 +420,9 @@ namespace AlsaNex.Host
                     return;
                 case Label label:
                     var text = Text(label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text);
+                    // A tap on a span with its own tap gesture (a link in the text) goes to that gesture.
+                    if (label.FormattedText?.Spans.SelectMany(s => s.GestureRecognizers).OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer spanTap)
+                        tap = () => spanTap.SendTapped(label);
                     if (tap != null)
                         Line((hint != null ? hint + ": " : "") + "[" + text + Add("tap", new[] { text, hint ?? "" }, _ => tap()) + "]");
                     else if (text != "")
@@ -437,6 +442,10 @@ namespace AlsaNex.Host
                     var field = Text(input.Placeholder) != "" ? Text(input.Placeholder) : Name();
                     var value = input is Entry entry && entry.IsPassword ? new string('*', input.Text?.Length ?? 0) : input.Text?.Replace("\n", " / ");
                     Line((field != "" ? field : "field") + ": [" + value + Add("field", new[] { field }, v => input.Text = v, input.IsEnabled && !input.IsReadOnly) + "]" + Off(input.IsEnabled));
+                    // An autocomplete offers the entries of its data source that contain the typed text.
+                    if (input is Syncfusion.SfAutoComplete.XForms.SfAutoComplete auto && !string.IsNullOrEmpty(input.Text)
+                        && auto.DataSource?.Cast<object>().Select(o => Text(o?.ToString())).Where(o => o.Contains(input.Text, StringComparison.OrdinalIgnoreCase)).ToList() is var offered && offered?.Count > 0)
+                        Line("  suggestions: " + string.Join(" | ", offered));
                     return;
                 case Picker picker:
                     var title = Text(picker.Title) != "" ? Text(picker.Title) : Name();
@@ -494,7 +503,8 @@ namespace AlsaNex.Host
                     Line("segments: " + string.Join(" ", texts.Select((s, i) => "[" + s + Add("tap", new[] { s }, _ => segments.Select(i)) + "]")));
                     return;
                 case Map map:
-                    Line("map (" + map.MapType + ")");
+                    Line("map (" + map.MapType + (map.VisibleRegion is Xamarin.Forms.Maps.MapSpan region
+                        ? FormattableString.Invariant($", at {region.Center.Latitude},{region.Center.Longitude}") : "") + ")");
                     foreach (var pin in map.Pins.ToList()) Line("  pin: " + Text(pin.Label) + (Text(pin.Address) != "" ? " — " + Text(pin.Address) : ""));
                     return;
                 case ChartView chart:
@@ -540,6 +550,7 @@ namespace AlsaNex.Host
         void DrawList(ListView list)
         {
             if (list.IsRefreshing) Line("(refreshing)");
+            if (list.IsPullToRefreshEnabled) Add("pull", new[] { "" }, _ => ((IListViewController)list).SendRefreshing(), list.IsEnabled);
             if (list.HeaderElement != null) Walk(list.HeaderElement, null, null);
             else if (list.Header is string header) Line(Text(header));
             var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;

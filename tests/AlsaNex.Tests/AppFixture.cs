@@ -72,6 +72,20 @@ namespace AlsaNex.Tests
         public string RecoveryCode(string email) =>
             Regex.Matches(console.ToString(), $"Mail to {Regex.Escape(email)}: your AlsaNex recovery code is (\\d+)").Last().Groups[1].Value;
 
+        /// <summary>All printed so far, e.g. the "[share] …", "[clipboard] …", "[launcher] …" lines of the device stand-in.</summary>
+        public string Output => console.ToString();
+
+        /// <summary>Calls the backend as the user (Basic auth, password secret123), the body sent as JSON; returns the reply.</summary>
+        public string Api(string email, HttpMethod method, string path, object body = null)
+        {
+            using var http = new HttpClient { BaseAddress = new Uri(BackendUri) };
+            var request = new HttpRequestMessage(method, path) { Content = body == null ? null : new StringContent(System.Text.Json.JsonSerializer.Serialize(body), Encoding.UTF8, "application/json") };
+            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(email + ":secret123")));
+            var response = http.Send(request);
+            response.EnsureSuccessStatusCode();
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
         public void Dispose() => server.StopAsync().Wait();
     }
 }
