@@ -77,16 +77,42 @@ namespace AlsaNex.Host
             AlsaNex.App.ScreenWidth = Device.Info.ScaledScreenSize.Width;
             AlsaNex.App.ScreenHeight = Device.Info.ScaledScreenSize.Height;
 
-            var app = createApp();
-            Application.Current = app;
-            app.SendStart();
+            lock (Ui)
+            {
+                var app = createApp();
+                Application.Current = app;
+                app.SendStart();
+            }
             return screen;
         }
 
         // The calling thread is the phone's main thread, which has a synchronization context (Forms asks for one).
+        // As on a phone, one thing runs at a time: the app's continuations wait while the screen is drawn or an
+        // input is done, and the other way round.
+        static readonly object Ui = new object();
+
         static void MainThread()
         {
-            if (SynchronizationContext.Current == null) SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            if (!(SynchronizationContext.Current is MainContext))
+                SynchronizationContext.SetSynchronizationContext(new MainContext(SynchronizationContext.Current ?? new SynchronizationContext()));
+        }
+
+        // Runs what is posted to it one at a time under Ui, through the context it wraps (which keeps count of them).
+        sealed class MainContext : SynchronizationContext
+        {
+            readonly SynchronizationContext inner;
+            public MainContext(SynchronizationContext inner) => this.inner = inner;
+            public override void Post(SendOrPostCallback d, object state) => inner.Post(_ =>
+            {
+                var before = Current;
+                SetSynchronizationContext(this);
+                try { lock (Ui) d(state); }
+                finally { SetSynchronizationContext(before); }
+            }, null);
+            public override void Send(SendOrPostCallback d, object state) { lock (Ui) d(state); }
+            public override void OperationStarted() => inner.OperationStarted();
+            public override void OperationCompleted() => inner.OperationCompleted();
+            public override SynchronizationContext CreateCopy() => this;
         }
 
         void Pending(object dialog) { lock (dialogs) dialogs.Add(dialog); }
@@ -100,7 +126,7 @@ namespace AlsaNex.Host
         {
             MainThread();
             for (int attempt = 0; ; attempt++)
-                try { return Draw(); }
+                try { lock (Ui) return Draw(); }
                 catch (Exception) when (attempt < 5) { Thread.Sleep(20); } // the app changed a list while it was drawn
         }
 
@@ -117,7 +143,7 @@ namespace AlsaNex.Host
                     Application.Current?.SendSleep();
                     return "(quit)";
                 }
-                try { note = Do(line); }
+                try { lock (Ui) note = Do(line); }
                 catch (Exception e) { note = "app error: " + e; }
             }
             var screen = Settle();

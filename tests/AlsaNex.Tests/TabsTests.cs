@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using AlsaNex.Model.Contract;
@@ -26,17 +24,6 @@ namespace AlsaNex.Tests
             (anna, bo, cai) = (app.NewUser("Anna", "Berg"), app.NewUser("Bo", "Ek"), app.NewUser("Cai", "Lund"));
         }
 
-        string Api(string user, HttpMethod method, string path, object body = null)
-        {
-            using var http = new HttpClient { BaseAddress = new Uri(app.BackendUri) };
-            var request = new HttpRequestMessage(method, path);
-            if (body != null) request.Content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
-            request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":secret123")));
-            var response = http.Send(request);
-            response.EnsureSuccessStatusCode();
-            return response.Content.ReadAsStringAsync().Result;
-        }
-
         object Fields(TournamentType type, bool publicPositions, bool locked, int? id = null, bool closed = false) => new
         {
             Id = id, Name = "Lake Cup", TournamentType = type, TournamentFishType = new { Id = 1, Name = "Pike" },
@@ -46,13 +33,13 @@ namespace AlsaNex.Tests
         // Anna's tournament of Pike, joined by Bo and Cai.
         int Tournament(TournamentType type = TournamentType.MaxWeight, bool publicPositions = true, bool locked = false)
         {
-            var code = JsonSerializer.Deserialize<string>(Api(anna, HttpMethod.Post, "api/v1/tournament/create", Fields(type, publicPositions, locked)));
-            foreach (var member in new[] { bo, cai }) Api(member, HttpMethod.Get, "api/v2/tournament/join?invitationCode=" + code);
-            return JsonDocument.Parse(Api(anna, HttpMethod.Get, "api/v1/tournament/user?filteroutClosed=False")).RootElement[0].GetProperty("Id").GetInt32();
+            var code = JsonSerializer.Deserialize<string>(app.Api(anna, HttpMethod.Post, "api/v1/tournament/create", Fields(type, publicPositions, locked)));
+            foreach (var member in new[] { bo, cai }) app.Api(member, HttpMethod.Get, "api/v2/tournament/join?invitationCode=" + code);
+            return JsonDocument.Parse(app.Api(anna, HttpMethod.Get, "api/v1/tournament/user?filteroutClosed=False")).RootElement[0].GetProperty("Id").GetInt32();
         }
 
         void Catch(string user, int tournament, int? weight, int? length = null, double[] at = null, bool photo = false) =>
-            Api(user, HttpMethod.Post, $"api/v1/tournament/{tournament}/catch", new
+            app.Api(user, HttpMethod.Post, $"api/v1/tournament/{tournament}/catch", new
             {
                 FishType = new { Id = 1, Name = "Pike" }, WeightGrams = weight, LengthCentimeters = length,
                 Lat = at?[0], Long = at?[1], HasValidPosition = at != null,
@@ -60,7 +47,7 @@ namespace AlsaNex.Tests
             });
 
         JsonElement Catches(int tournament) =>
-            JsonDocument.Parse(Api(anna, HttpMethod.Get, $"api/v1/tournament/{tournament}/catches?page=1&pageSize=100")).RootElement;
+            JsonDocument.Parse(app.Api(anna, HttpMethod.Get, $"api/v1/tournament/{tournament}/catches?page=1&pageSize=100")).RootElement;
 
         string Open(string user, string tab = null)
         {
@@ -103,8 +90,7 @@ namespace AlsaNex.Tests
             Open(anna);
             Catch(bo, id, 1100);
             Catch(cai, id, 1200);
-            ((IListViewController)OnTab<ListView>()).SendRefreshing();
-            var screen = app.Do("");
+            var screen = app.Do("pull");
             Assert.Contains("(New)", Row(screen, "Pike 1200 g"));
             Assert.Contains("(New)", Row(screen, "Pike 1100 g"));
             Assert.DoesNotContain("(New)", Row(screen, "Pike 1000 g"));
@@ -184,7 +170,7 @@ namespace AlsaNex.Tests
             var screen = Open(bo);
             Assert.Single(Numbers(Row(screen, "Pike 1100 g")));
             Assert.Equal("[Show details] [Edit] [Delete] [Cancel]", Choices(screen));
-            Api(anna, HttpMethod.Put, "api/v1/tournament/update", Fields(TournamentType.MaxWeight, true, false, id, closed: true));
+            app.Api(anna, HttpMethod.Put, "api/v1/tournament/update", Fields(TournamentType.MaxWeight, true, false, id, closed: true));
             Assert.Equal("[Show details] [Cancel]", Choices(Open(bo)));
             Assert.Equal("[Show details] [Edit] [Disqualify catch] [Delete] [Cancel]", Choices(Open(anna)));
         }
@@ -251,7 +237,7 @@ namespace AlsaNex.Tests
             Catch(bo, id, 500);
             var screen = Open(anna, "Map");
             Assert.Contains("pin: Bo Ek — Pike | 3000 g\n  pin: Anna Berg — Pike | 2000 g\n", screen);
-            Assert.DoesNotContain("500 g", screen);
+            Assert.DoesNotContain("| 500 g", screen);
             OnTab<Slider>().Value = 2500;
             screen = app.Do("");
             Assert.Contains("Show catches from 2500 g", screen);
