@@ -4,6 +4,7 @@
 // pull the list down to refresh it (`pull`).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -489,7 +490,9 @@ namespace AlsaNex.Host
                     Line((checkName != "" ? checkName : "check") + ": [" + (check.IsChecked ? "x" : " ") + Add("switch", new[] { checkName }, _ => check.IsChecked = !check.IsChecked, check.IsEnabled) + "]");
                     return;
                 case Slider slider:
-                    Line(Name() + ": " + slider.Value + " (" + slider.Minimum + " to " + slider.Maximum + ")");
+                    var sliderName = Name();
+                    Line((sliderName != "" ? sliderName : "slider") + ": [" + slider.Value + Add("field", new[] { sliderName, "slider" },
+                        v => slider.Value = double.Parse(v, CultureInfo.InvariantCulture), slider.IsEnabled) + "] (" + slider.Minimum + " to " + slider.Maximum + ")");
                     return;
                 case Image _:
                 case CachedImage _:

@@ -238,8 +238,7 @@ namespace AlsaNex.Tests
             var screen = Open(anna, "Map");
             Assert.Contains("pin: Bo Ek — Pike | 3000 g\n  pin: Anna Berg — Pike | 2000 g\n", screen);
             Assert.DoesNotContain("| 500 g", screen);
-            OnTab<Slider>().Value = 2500;
-            screen = app.Do("");
+            screen = app.Do("type slider 2500");
             Assert.Contains("Show catches from 2500 g", screen);
             Assert.DoesNotContain("pin: Anna Berg", screen);
             Assert.Contains("pin: Bo Ek", screen);
@@ -259,8 +258,7 @@ namespace AlsaNex.Tests
             var screen = Open(bo, "Map");
             Assert.Contains("pin: Bo Ek — Pike | 80 cm\n  pin: Bo Ek — Pike | 50 cm\n", screen);
             Assert.DoesNotContain("90 cm", screen);
-            OnTab<Slider>().Value = 60;
-            screen = app.Do("");
+            screen = app.Do("type slider 60");
             Assert.Contains("pin: Bo Ek — Pike | 80 cm", screen);
             Assert.DoesNotContain("50 cm", screen);
         }
