@@ -10,11 +10,8 @@ namespace AlsaNex.ViewModel
     /// </summary>
     public class MenuViewModel : BindableViewModel
     {
-        private readonly INavigation _navigation;
-
         public MenuViewModel(INavigation navigation)
         {
-            _navigation = navigation;
             HomeCommand = new Command(() => MessagingCenter.Send(this, "MenuHome"));
             CreateTournamentCommand = new Command(() => MessagingCenter.Send(this, "CreateTournament"));
             JoinTournamentCommand = new Command(() => MessagingCenter.Send(this, "JoinTournament"));

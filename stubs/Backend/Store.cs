@@ -169,8 +169,7 @@ public class Store
     public string CreateTournament(User u, Tournament t)
     {
         Check(t);
-        var custom = string.IsNullOrWhiteSpace(t.CustomInvitationCode) ? null : t.CustomInvitationCode.Trim();
-        if (custom != null && CodeInUse(custom, null)) throw new Refused(406, "The invitation code already exists.");
+        var custom = CustomCode(t, null);
         t.Id = nextTournament++;
         t.AdminUserId = u.Id;
         t.InvitationCode = Guid.NewGuid();
@@ -185,7 +184,7 @@ public class Store
     public string Join(User u, string code)
     {
         code = code?.Trim();
-        var rec = tournaments.FirstOrDefault(r => !string.IsNullOrEmpty(code) && (Same(r.T.CustomInvitationCode, code) || Same(r.T.InvitationCode?.ToString(), code)))
+        var rec = tournaments.FirstOrDefault(r => !string.IsNullOrEmpty(code) && HasCode(r, code))
                   ?? throw new Refused(404, "");
         if (!rec.Members.Contains(u.Id)) rec.Members.Add(u.Id);
         return rec.T.Name;
@@ -201,8 +200,7 @@ public class Store
     {
         var rec = Admin(u, t?.Id ?? 0);
         Check(t);
-        var custom = string.IsNullOrWhiteSpace(t.CustomInvitationCode) ? null : t.CustomInvitationCode.Trim();
-        if (custom != null && CodeInUse(custom, rec.T.Id)) throw new Refused(406, "The invitation code already exists.");
+        var custom = CustomCode(t, rec.T.Id);
         var s = rec.T;
         s.Name = t.Name; s.CustomInvitationCode = custom; s.IsClosed = t.IsClosed ?? s.IsClosed; s.IsLocked = t.IsLocked;
         s.StartTime = t.StartTime; s.EndTime = t.EndTime; s.TournamentType = t.TournamentType; s.IsMultipleSpecies = t.IsMultipleSpecies;
@@ -389,7 +387,15 @@ public class Store
     static FishType Species(Tournament t) =>
         t.IsMultipleSpecies ? MultipleSpecies : FishTypes.FirstOrDefault(f => f.Id == t.TournamentFishType.Id) ?? t.TournamentFishType;
 
-    bool CodeInUse(string code, int? except) => tournaments.Any(r => r.T.Id != except && (Same(r.T.CustomInvitationCode, code) || Same(r.T.InvitationCode?.ToString(), code)));
+    static bool HasCode(TournamentRecord r, string code) => Same(r.T.CustomInvitationCode, code) || Same(r.T.InvitationCode?.ToString(), code);
+
+    /// <summary>The tournament's own invitation code, trimmed (null when blank); refused when another tournament has it.</summary>
+    string CustomCode(Tournament t, int? except)
+    {
+        var custom = string.IsNullOrWhiteSpace(t.CustomInvitationCode) ? null : t.CustomInvitationCode.Trim();
+        if (custom != null && tournaments.Any(r => r.T.Id != except && HasCode(r, custom))) throw new Refused(406, "The invitation code already exists.");
+        return custom;
+    }
 
     static bool Closed(TournamentRecord r) => r.T.IsClosed == true || (r.T.EndTime is DateTime end && end.ToUniversalTime() < DateTime.UtcNow);
 

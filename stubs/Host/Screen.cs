@@ -350,12 +350,12 @@ namespace AlsaNex.Host
             if (openPicker is SfDatePicker datePicker)
             {
                 lines.Add("-- date picker: " + datePicker.Date?.ToString("yyyy-MM-dd") + " -- pick date YYYY-MM-DD");
-                Add("date", new[] { "date" }, v => datePicker.Accept(DateTime.Parse(v, System.Globalization.CultureInfo.InvariantCulture)));
+                Add("date", new[] { "date" }, v => datePicker.Accept(DateTime.Parse(v, CultureInfo.InvariantCulture)));
             }
             if (openPicker is SfTimePicker timePicker)
             {
                 lines.Add("-- time picker: " + timePicker.Time.ToString(@"hh\:mm") + " -- pick time HH:MM");
-                Add("time", new[] { "time" }, v => timePicker.Accept(TimeSpan.Parse(v, System.Globalization.CultureInfo.InvariantCulture)));
+                Add("time", new[] { "time" }, v => timePicker.Accept(TimeSpan.Parse(v, CultureInfo.InvariantCulture)));
             }
             DrawDialog(Dialog());
 
