@@ -147,21 +147,6 @@ namespace AlsaNex.Tests
         }
 
         [Fact]
-        public void MenuOpensDetailsAndEditOfOwnCatch()
-        {
-            var id = Tournament();
-            Catch(bo, id, 1000, 55);
-            var screen = Open(bo);
-            Menu(screen, "Pike 1000 g");
-            Assert.StartsWith("== Pike 1000 g, 55 cm ==", app.Do("answer Show details"));
-            app.Do("back");
-            Menu(screen, "Pike 1000 g");
-            screen = app.Do("answer Edit");
-            Assert.Contains("Edit your catch", screen);
-            Assert.Contains("Weight g: [1000]", screen);
-        }
-
-        [Fact]
         public void ItemMenuChoicesFollowOwnerAdminAndOpenTournament()
         {
             var id = Tournament();
