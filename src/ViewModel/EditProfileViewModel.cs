@@ -131,6 +131,9 @@ namespace AlsaNex.ViewModel
             // Lee".
             Settings.Default.CurrentUserName = un.Firstname + " " + un.Lastname;
             Settings.Default.CurrentUserCustomProfileImage = un.ProfileImageFileName;
+            // Clears the cached personal view flag so that view reloads with the new name and
+            // picture.
+            AppCache.Instance.Delete("personalview_appearing");
             ShowIndicator = false;
 
             await Application.Current.MainPage.DisplayAlert(string.Empty, AppResources.ProfileUpdated,

@@ -217,7 +217,10 @@ namespace AlsaNex.Tests
             var user = User(email);
             Assert.Equal("Ann Lee", user.Nickname);
             Assert.Equal(Png, Image(user.CustomProfileImage));
-            screen = app.Do("answer OK", "back", "tap Edit my profile");
+            screen = app.Do("answer OK", "back");
+            Assert.Contains("[Settings]\nAnn Lee\n", screen);
+            Assert.Contains(user.CustomProfileImage + ")\n  My log", screen);
+            screen = app.Do("tap Edit my profile");
             Assert.Contains("First name: [Ann]", screen);
             Assert.Contains("Last name: [Lee]", screen);
             Assert.Contains(user.CustomProfileImage, screen);

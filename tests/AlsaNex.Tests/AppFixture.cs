@@ -86,6 +86,10 @@ namespace AlsaNex.Tests
             return response.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>An element and all it holds, for what the text screen leaves out (e.g. icon glyphs).</summary>
+        public static System.Collections.Generic.IEnumerable<Xamarin.Forms.Element> Tree(Xamarin.Forms.Element e) =>
+            new[] { e }.Concat(((Xamarin.Forms.IElementController)e).LogicalChildren.SelectMany(Tree));
+
         public void Dispose() => server.StopAsync().Wait();
     }
 }

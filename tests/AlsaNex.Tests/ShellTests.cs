@@ -4,8 +4,11 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using AlsaNex.Common;
+using AlsaNex.Common.Const;
+using AlsaNex.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 using Xunit;
 
 namespace AlsaNex.Tests
@@ -39,7 +42,13 @@ namespace AlsaNex.Tests
         void Catch(string email, Cup cup) =>
             app.Api(email, HttpMethod.Post, $"api/v1/tournament/{cup.Id}/catch", new { FishType = new { Id = 1 }, WeightGrams = 900 });
 
-        static string Row(Cup cup, string badge) => $"- {cup.Name}\n  Pike\n  Heaviest fish\n  {badge}";
+        static string Row(Cup cup, int participants, int catches, string badge) =>
+            $"- {cup.Name}\n  Pike\n  Heaviest fish\n  {participants}\n  {catches}\n  {badge}";
+
+        // The icon glyphs of a home row, which the text screen leaves out.
+        static string Glyphs(Cup cup) => string.Concat(AppFixture.Tree(AppFixture.Tree(Application.Current.MainPage).OfType<ListView>()
+            .SelectMany(l => ((ITemplatedItemsView<Cell>)l).TemplatedItems).OfType<ViewCell>()
+            .First(c => (c.BindingContext as TournamentItem)?.Title == cup.Name).View).OfType<Label>().Select(l => l.Text));
 
         // The input that opens a home row's menu (its button shows only a number on Android).
         static string RowMenu(string screen, Cup cup) =>
@@ -103,9 +112,11 @@ namespace AlsaNex.Tests
 
             var screen = app.LogIn(email);
             Assert.Contains("Hedda Lund\n2\nNumber of fish\n1\nWins", screen);
-            Assert.Contains("My log\n  My personal log", screen);
-            Assert.Contains(Row(cup, "2\n"), screen);
-            Assert.Contains(Row(old, "[#"), screen);
+            Assert.Contains("My log\n  My personal log\n- ", screen);
+            Assert.Contains(Row(cup, 2, 3, "2\n"), screen);
+            Assert.Contains(Row(old, 1, 1, "[#"), screen);
+            Assert.Contains(IconFontsSegoe.ActiveTournament, Glyphs(cup));
+            Assert.Contains(IconFontsSegoe.ClosedTournament, Glyphs(old));
         }
 
         [Fact]
@@ -135,13 +146,13 @@ namespace AlsaNex.Tests
             var cup = Tournament(email);
             Join(other, cup);
             Catch(other, cup);
-            Assert.Contains(Row(cup, "1\n"), app.LogIn(email));
+            Assert.Contains(Row(cup, 2, 1, "1\n"), app.LogIn(email));
             app.Do($"tap {cup.Name}", "back");
 
             Catch(other, cup);
             Catch(other, cup);
             Catch(email, cup);
-            Assert.Contains(Row(cup, "2\n"), app.Do("pull"));
+            Assert.Contains(Row(cup, 2, 4, "2\n"), app.Do("pull"));
         }
 
         [Fact]

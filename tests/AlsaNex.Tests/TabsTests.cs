@@ -24,9 +24,9 @@ namespace AlsaNex.Tests
             (anna, bo, cai) = (app.NewUser("Anna", "Berg"), app.NewUser("Bo", "Ek"), app.NewUser("Cai", "Lund"));
         }
 
-        object Fields(TournamentType type, bool publicPositions, bool locked, int? id = null, bool closed = false) => new
+        object Fields(TournamentType type, bool publicPositions, bool locked, int? id = null, bool closed = false, string name = "Lake Cup") => new
         {
-            Id = id, Name = "Lake Cup", TournamentType = type, TournamentFishType = new { Id = 1, Name = "Pike" },
+            Id = id, Name = name, TournamentType = type, TournamentFishType = new { Id = 1, Name = "Pike" },
             CatchLocationVisible = publicPositions, IsLocked = locked, IsClosed = closed
         };
 
@@ -63,8 +63,7 @@ namespace AlsaNex.Tests
         static string[] Rows(string screen) => Chunks(screen).Select(r => string.Join(" ", r.Substring(2).Split('\n')
             .Select(l => l.Trim()).Where(l => l != "" && !l.StartsWith("(image") && !l.StartsWith("[")))).ToArray();
 
-        static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
-        static T OnTab<T>() => Tree(Tree(Application.Current.MainPage).OfType<TabbedPage>().Last().CurrentPage).OfType<T>().First();
+        static T OnTab<T>() => AppFixture.Tree(AppFixture.Tree(Application.Current.MainPage).OfType<TabbedPage>().Last().CurrentPage).OfType<T>().First();
 
         string Menu(string screen, string rowText) => app.Do("tap " + Numbers(Row(screen, rowText))[0]);
 
@@ -166,6 +165,19 @@ namespace AlsaNex.Tests
             var choices = Regex.Match(Menu(screen, "Pike 1000 g"), "answer: (.*)").Groups[1].Value;
             app.Do("back");
             return choices;
+        }
+
+        [Fact]
+        public void MenuAnswersForTheTournamentOpenedLast()
+        {
+            var earlier = Tournament(TournamentType.MaxLength);
+            app.Api(anna, HttpMethod.Put, "api/v1/tournament/update", Fields(TournamentType.MaxLength, true, false, earlier, name: "Pond Cup"));
+            Catch(bo, earlier, null, 70);
+            Catch(bo, Tournament(), 1000);
+            app.LogIn(anna);
+            var screen = app.Do("tap Pond Cup", "back", "tap Lake Cup");
+            Assert.Contains("answer: [Show details] [Edit] [Disqualify catch] [Delete] [Cancel]", Menu(screen, "Pike 1000 g"));
+            Assert.Contains("Weight g: [1000]", app.Do("answer Edit"));
         }
 
         [Fact]

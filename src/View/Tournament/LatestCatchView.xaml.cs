@@ -26,11 +26,11 @@ namespace AlsaNex.View.Tournament
             BindingContext = _viewmodel;
 
             // The view model asks for the menu through MessagingCenter, so it never touches the
-            // page directly. The subscription is tied to this page instance.
+            // page directly. The subscription is tied to this page instance and its view model.
             MessagingCenter.Subscribe<LatestCatchViewModel, LatestItem>(this, "ShowLatestPopupMenu", async (sender, item) =>
             {
                 await ShowPopupMenu(item);
-            });
+            }, _viewmodel);
 
             InitializeComponent();
         }

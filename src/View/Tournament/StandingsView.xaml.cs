@@ -24,11 +24,11 @@ namespace AlsaNex.View.Tournament
             BindingContext = _viewModel;
 
             // The view model asks for the menu through MessagingCenter. The subscription is tied
-            // to this page.
+            // to this page and its view model.
             MessagingCenter.Subscribe<StandingsViewModel, StandingItem>(this, "ShowStandingPopupMenu", async (sender, item) =>
             {
                 await ShowPopupMenu(item);
-            });
+            }, _viewModel);
         }
 
         protected override async void OnAppearing()
