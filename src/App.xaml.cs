@@ -71,6 +71,8 @@ namespace AlsaNex
             {
                 Properties.Remove(key);
             }
+            // The password is kept apart from Properties, in secure storage.
+            Settings.Default.Password = null;
 
             AppCache.Instance.Clear();
 

@@ -373,27 +373,26 @@ namespace AlsaNex.Common
         {
             get
             {
+                // Kept in the platform's secure storage, not in the plain application properties.
                 // A missing or null value reads back as an empty string, not as null like the
                 // string settings above. Email and CurrentUserCustomProfileImage follow the same
                 // rule.
                 string password = string.Empty;
-                var properties = Application.Current.Properties;
-                if (properties != null && Application.Current.Properties.ContainsKey("Password"))
+                string storedValue = Xamarin.Essentials.SecureStorage.GetAsync("Password").Result;
+                if (storedValue != null)
                 {
-                    object storedValue = Application.Current.Properties["Password"];
-                    if (storedValue != null)
-                    {
-                        password = storedValue.ToString();
-                    }
+                    password = storedValue;
                 }
                 return password;
             }
             set
             {
-                if (Application.Current.Properties.ContainsKey("Password"))
-                    Application.Current.Properties["Password"] = value;
+                // A plain copy left by an earlier version goes too.
+                Application.Current.Properties.Remove("Password");
+                if (string.IsNullOrEmpty(value))
+                    Xamarin.Essentials.SecureStorage.Remove("Password");
                 else
-                    Application.Current.Properties.Add(new KeyValuePair<string, object>("Password", value));
+                    Xamarin.Essentials.SecureStorage.SetAsync("Password", value).Wait();
                 Application.Current.SavePropertiesAsync();
             }
         }
@@ -616,10 +615,9 @@ namespace AlsaNex.Common
             }
             set
             {
-                // Multi-species fish types are ignored, and the type stored before stays.
-                // value.Value is read first, so assigning null throws instead of clearing the
-                // setting.
-                if (FishTypeHelper.IsMultipleSpeciesFishType(value.Value))
+                // Multi-species fish types are ignored, and the type stored before stays. Null
+                // clears the setting.
+                if (value.HasValue && FishTypeHelper.IsMultipleSpeciesFishType(value.Value))
                 {
                     return;
                 }
@@ -728,9 +726,10 @@ namespace AlsaNex.Common
         /// </summary>
         public async Task UpdatedNumberOfCatchesLastViewed(int tournamentId, int fishCount)
         {
-            // The deserialize, edit and serialize work runs on a thread-pool thread. Awaiting the
-            // returned task waits until Properties holds the new JSON.
-            await Task.Run(()=> {
+            // The deserialize, edit and serialize work runs on the main thread, where the other
+            // settings change Properties too. Awaiting the returned task waits until Properties
+            // holds the new JSON and is saved.
+            await Device.InvokeOnMainThreadAsync(()=> {
                 if (Application.Current.Properties != null && Application.Current.Properties.ContainsKey("tournamentviewed"))
                 {
                     List<TournamentViewedSettings> storedCatches = JsonConvert.DeserializeObject<List<TournamentViewedSettings>>(Application.Current.Properties["tournamentviewed"].ToString());
@@ -760,6 +759,7 @@ namespace AlsaNex.Common
                     Application.Current.Properties.Add(new KeyValuePair<string, object>("tournamentviewed", JsonConvert.SerializeObject(newSettings)));
                 }
             });
+            await Application.Current.SavePropertiesAsync();
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace AlsaNex.Model
             {
                 var wind = Catch.WindSpeed == null ? string.Empty : (Catch.WindSpeed * (decimal)0.44704).Value.ToString("0.0");
                 var clouds = Catch.Cloudiness == null ? string.Empty : GetCloudiness(Catch.Cloudiness.Value);
-                var temp = Catch.Temperature == null ? string.Empty : Catch.Temperature?.ToString("#");
+                var temp = Catch.Temperature == null ? string.Empty : Catch.Temperature?.ToString("0");
                 var windDirection = Catch.WindDirection == null ? string.Empty : GetWindDirection(Catch.WindDirection.Value);
                 var barometer = Catch.Pressure == null ? string.Empty : Catch.Pressure.Value.ToString("#");
 

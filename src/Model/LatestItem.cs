@@ -128,7 +128,7 @@ namespace AlsaNex.Model
         {
             var wind = weather.WindSpeed == null ? string.Empty : (weather.WindSpeed * (decimal)0.44704).Value.ToString("0.0");
             var clouds = weather.Cloudiness == null ? string.Empty : GetCloudiness(weather.Cloudiness.Value);
-            var temp = weather.Temperature == null ? string.Empty : weather.Temperature?.ToString("#");
+            var temp = weather.Temperature == null ? string.Empty : weather.Temperature?.ToString("0");
             var windDirection = weather.WindDirection == null ? string.Empty : GetWindDirection(weather.WindDirection.Value);
             var barometer = weather.Pressure == null ? string.Empty : weather.Pressure.Value.ToString("#");
 
@@ -230,7 +230,7 @@ namespace AlsaNex.Model
 
         private bool IsPositionVisible(Catch catchItem)
         {
-            if (catchItem.Long != null && catchItem.Lat != null && catchItem.Pressure != null)
+            if (catchItem.Long != null && catchItem.Lat != null)
             {
 
                 if (TournamentHidePosition)

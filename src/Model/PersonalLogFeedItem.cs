@@ -158,7 +158,7 @@ namespace AlsaNex.Model
 
                 string temp = CatchItem.Catch.Temperature == null
                     ? string.Empty
-                    : (CatchItem.Catch.Temperature == null ? null : CatchItem.Catch.Temperature.Value.ToString("#"));
+                    : (CatchItem.Catch.Temperature == null ? null : CatchItem.Catch.Temperature.Value.ToString("0"));
 
                 string deg = CatchItem.Catch.WindDirection == null
                                 ? string.Empty

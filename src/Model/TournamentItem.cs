@@ -136,9 +136,9 @@ namespace AlsaNex.Model
         {
             get
             {
-                // Fish type id 999 marks a multi-species tournament; throws when
+                // Fish type id 999 marks a multi-species tournament; false when
                 // TournamentFishType is null.
-                return this.TournamentFishType.Id == 999;
+                return this.TournamentFishType?.Id == 999;
             }
         }
 

@@ -69,9 +69,8 @@ namespace AlsaNex.Repository
         }
 
         /// <summary>
-        /// The code and email travel only in the query string, which is not URL-encoded. An email
-        /// containing '+' or '&amp;' would reach the server altered. postdata is built but never
-        /// sent.
+        /// The code and email travel only in the query string, the email URL-encoded so that a '+'
+        /// or '&amp;' in it reaches the server as typed. postdata is built but never sent.
         /// </summary>
         public async Task<bool> IsRecoverycodeValid(int recoveryCode, string email)
         {
@@ -83,7 +82,7 @@ namespace AlsaNex.Repository
                 postdata.Email = email;
                 postdata.Recoverycode = recoveryCode;
 
-                var url = $"api/v2/user/login/validate/recoverycode?email={email}&recoverycode={recoveryCode}";
+                var url = $"api/v2/user/login/validate/recoverycode?email={WebUtility.UrlEncode(email)}&recoverycode={recoveryCode}";
 
                 var response = await client.GetAsync(url).ConfigureAwait(false);
 
@@ -739,7 +738,7 @@ namespace AlsaNex.Repository
         }
 
         /// <summary>
-        /// The invitation code is appended without URL-encoding. An empty string means failure.
+        /// The invitation code is appended URL-encoded. An empty string means failure.
         /// </summary>
         public async Task<string> JoinTournamentAsync(string invitationcode)
         {
@@ -747,7 +746,7 @@ namespace AlsaNex.Repository
             {
                 var client = this.CreateClient();
 
-                var url = $"api/v2/tournament/join?invitationCode=" + invitationcode;
+                var url = $"api/v2/tournament/join?invitationCode=" + WebUtility.UrlEncode(invitationcode);
 
                 var response = await client.GetAsync(url).ConfigureAwait(false);
 
@@ -873,8 +872,7 @@ namespace AlsaNex.Repository
         }
 
         /// <summary>
-        /// The name parts are inserted into the URL without encoding. Spaces or '&amp;' in a name
-        /// change the query.
+        /// The name parts are URL-encoded, so spaces or '&amp;' in a name leave the query as it is.
         /// </summary>
         public async Task<Catcher> AppleLogin(string identityCode, string firstname, string lastname)
         {
@@ -882,7 +880,7 @@ namespace AlsaNex.Repository
             {
                 var client = this.CreateClient();
 
-                var url = $"api/v1/user/login/apple?identityCode={identityCode}&firstname={firstname}&lastname={lastname}";
+                var url = $"api/v1/user/login/apple?identityCode={WebUtility.UrlEncode(identityCode)}&firstname={WebUtility.UrlEncode(firstname)}&lastname={WebUtility.UrlEncode(lastname)}";
 
                 var response = await client.GetAsync(url).ConfigureAwait(false);
 
@@ -1089,7 +1087,7 @@ namespace AlsaNex.Repository
         }
 
         /// <summary>
-        /// The search term is not URL-encoded.
+        /// The search term is URL-encoded.
         /// </summary>
         public async Task<IEnumerable<Catcher>> SearchCatcher(string searchterm)
         {
@@ -1097,7 +1095,7 @@ namespace AlsaNex.Repository
             {
                 var client = this.CreateClient();
 
-                var url = $"api/v1/user/search?searchterm=" + searchterm;
+                var url = $"api/v1/user/search?searchterm=" + WebUtility.UrlEncode(searchterm);
 
                 var response = await client.GetAsync(url).ConfigureAwait(false);
 

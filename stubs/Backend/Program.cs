@@ -76,7 +76,7 @@ public static class Server
         app.MapGet(V1 + "user/login/apple/refresh", (HttpContext c) => Open(c, () => store.Refresh(Q(c, "refreshToken"), true)));
         app.MapPost("api/v2/user/login/recovercode", (HttpContext c, ResetPassword r) => Open(c, () => Done(() => store.SendRecoveryCode(r.Email))));
         app.MapGet("api/v2/user/login/validate/recoverycode", (HttpContext c) =>
-            Open(c, () => Done(() => store.ValidateRecoveryCode(Email(Q(c, "email")), Int(Q(c, "recoverycode"))))));
+            Open(c, () => Done(() => store.ValidateRecoveryCode(Q(c, "email"), Int(Q(c, "recoverycode"))))));
         app.MapPost("api/v2/user/login/password", (HttpContext c, SetPassword p) => Open(c, () => Done(() => store.SetPassword(p))));
         app.MapPut("api/v2/user/login/restore", (HttpContext c, ResetPassword r) => Open(c, () => Done(() => store.SendRecoveryCode(r.Email))));
         app.MapPost(V1 + "user/profile", (HttpContext c, UpdateProfile p) => Run(c, u => store.UpdateProfile(u, p)));
@@ -140,11 +140,8 @@ public static class Server
         return Results.Json(fitting, Json);
     }
 
-    /// <summary>A query value as it came (the client does not encode them).</summary>
+    /// <summary>A query value, decoded.</summary>
     static string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
-
-    /// <summary>An email from the query: a '+' in it arrived as a space.</summary>
-    static string Email(string value) => value.Trim().Replace(' ', '+');
 
     static int Int(string value) => int.TryParse(value, out var n) ? n : throw new Refused(400, "A number is expected.");
 

@@ -1,8 +1,10 @@
 // Device stand-in under the name of the Xamarin.Essentials package (the one served for netstandard throws off
 // a phone). The GPS answers the position in ALSANEX_POSITION ("lat,lon", invariant culture), null when it is
 // unset; Share, Launcher and Clipboard print what they were given, one line each, to standard output.
+// SecureStorage stands in for the phone's keystore: a plain file a key in the app's data folder.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
@@ -55,6 +57,40 @@ namespace Xamarin.Essentials
     public static class Clipboard
     {
         public static Task SetTextAsync(string text) => Output.Print("clipboard", text);
+    }
+
+    public static class SecureStorage
+    {
+        static readonly object Gate = new object();
+
+        // securestorage/KEY in ALSANEX_DATA, else beside the program, as the host keeps the app's properties.
+        static string FilePath(string key) => Path.Combine(Environment.GetEnvironmentVariable("ALSANEX_DATA") is string d && d != ""
+            ? d : AppContext.BaseDirectory, "securestorage", key);
+
+        public static Task<string> GetAsync(string key)
+        {
+            lock (Gate) return Task.FromResult(File.Exists(FilePath(key)) ? File.ReadAllText(FilePath(key)) : null);
+        }
+
+        public static Task SetAsync(string key, string value)
+        {
+            lock (Gate)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath(key)));
+                File.WriteAllText(FilePath(key), value);
+            }
+            return Task.CompletedTask;
+        }
+
+        public static bool Remove(string key)
+        {
+            lock (Gate)
+            {
+                if (!File.Exists(FilePath(key))) return false;
+                File.Delete(FilePath(key));
+                return true;
+            }
+        }
     }
 
     static class Output

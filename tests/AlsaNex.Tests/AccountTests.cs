@@ -109,7 +109,7 @@ namespace AlsaNex.Tests
         [Fact]
         public void ForgotPasswordRefusesAWrongCodeThenTheNewPasswordLogsIn()
         {
-            var email = app.NewUser();
+            var email = app.NewUser("Anna+Lake");
             OpenCodePage(email);
             Assert.Contains("! The Recoverycode is not valid.", app.Do("type Recovery code 99", "tap Next"));
             var screen = app.Do($"type Recovery code {app.RecoveryCode(email)}", "tap Next", "type Password newsecret1",

@@ -53,9 +53,9 @@ namespace AlsaNex.Tests
         public void WindDirectionTextComesFromItsSector()
         {
             Assert.Equal("East", ((decimal?)100m).WindDegreesToText());
-            Assert.Equal("North", ((decimal?)30m).WindDegreesToText());
+            Assert.Equal("North-east", ((decimal?)30m).WindDegreesToText());
             Assert.Equal("North-east", ((decimal?)50m).WindDegreesToText());
-            Assert.Equal("North", ((decimal?)355m).WindDegreesToText());
+            Assert.Equal("North", ((decimal?)340m).WindDegreesToText());
             Assert.Equal("", ((decimal?)null).WindDegreesToText());
         }
 

@@ -77,6 +77,7 @@ namespace AlsaNex.Tests
             var email = app.NewUser("Lena", "Hav");
             Assert.Contains("== Home ==  (menu)\ntoolbar: [Menu] [Fishing forecast] [Settings]\nLena Hav", app.LogIn(email));
             Assert.Equal((email, "secret123"), (Settings.Default.Email, Settings.Default.Password));
+            Assert.DoesNotContain("secret123", System.IO.File.ReadAllText(System.IO.Path.Combine(app.DataDir, "properties.json")));
 
             app.Api(email, HttpMethod.Post, "api/v1/user/profile", new { Firstname = "Lena", Lastname = "Strand" });
             app.Start(keepLogin: true);
@@ -205,7 +206,7 @@ namespace AlsaNex.Tests
             Assert.Equal("secret123", Settings.Default.Password);
 
             Assert.Contains("[Log in]", app.Do("tap Log out", "answer Yes"));
-            Assert.Equal("", Settings.Default.Email);
+            Assert.Equal(("", ""), (Settings.Default.Email, Settings.Default.Password));
             app.Start(keepLogin: true);
             Assert.Contains("[Log in]", app.Do(""));
         }

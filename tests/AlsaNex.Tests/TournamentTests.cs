@@ -95,7 +95,7 @@ namespace AlsaNex.Tests
         [Fact]
         public void JoinWithCodeShowsTheTournamentOnTheHomePage()
         {
-            var code = NewTournament(app.NewUser("Olle"), "Perch Open");
+            var code = NewTournament(app.NewUser("Olle"), "Perch Open", t => t.CustomInvitationCode = "Perch&Pike+" + UniqueCode());
             var email = app.NewUser();
             app.LogIn(email);
             var screen = app.Do("tap Join a challenge", $"type Invitation code {code}", "tap Join");

@@ -9,7 +9,7 @@ namespace AlsaNex.Common.Const
         public const string CloudWithSun     = "\uf6c4";
         public const string Cloud            = "\uf0c2";
         public const string CloudSunRain     = "\uf743";
-        public const string CloudRain        = "\uf743";
+        public const string CloudRain        = "\uf73d";
         public const string Sun              = "\uf185";
         public const string Wind             = "\uf72e";
         public const string Barometer        = "\uf3fd";

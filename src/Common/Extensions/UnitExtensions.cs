@@ -315,16 +315,16 @@ namespace AlsaNex.Common.Extensions
         }
 
         /// <summary>
-        /// Each 22.5-degree sector maps to a translation key; +0.5 and Floor round to the nearest
-        /// sector, and % 16 wraps 360 back to North. Example: 100° gives 4.44, which is sector 4,
-        /// "East".
+        /// Each 22.5-degree sector maps to a translation key, two sectors a direction; +1 and Floor
+        /// center each direction on its bearing, and % 16 wraps 360 back to North. Example: 100°
+        /// gives 5.44, which is sector 5, "East", and 30° gives sector 2, "NorthEast".
         /// </summary>
         public static string WindDegreesToText(this decimal? directionDegrees)
         {
             if (directionDegrees == null)
                 return "";
             
-            double val = Math.Floor((double)directionDegrees.Value / 22.5 + 0.5);
+            double val = Math.Floor((double)directionDegrees.Value / 22.5 + 1);
             var arr = new[]
             {
                 "North",
