@@ -133,8 +133,8 @@ namespace AlsaNex.View.PersonalLog
 
             foreach (Catch catchItem in catches)
             {
-                // Catches with no Pressure value get no pin.
-                if (catchItem.Pressure == null)
+                // Catches without both Lat and Long get no pin.
+                if (catchItem.Lat == null || catchItem.Long == null)
                 {
                     continue;
                 }
@@ -149,8 +149,8 @@ namespace AlsaNex.View.PersonalLog
                 MyMap.Pins.Add(pin);
             }
 
-            // Centres on the last pin added, which is the last catch with a Pressure value, in the
-            // order the view model gives.
+            // Centres on the last pin added, which is the last catch with a position, in the order
+            // the view model gives.
             if (MyMap.Pins.Any())
             {
                 MyMap.MoveToRegion(

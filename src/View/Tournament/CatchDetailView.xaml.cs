@@ -71,9 +71,8 @@ namespace AlsaNex.View.Tournament
                 }
             }
 
-            // A catch is pinned only when Pressure has a value. That gates on the pressure field,
-            // not on Lat and Long themselves.
-            if (_latestItem.CatchItem.Pressure.HasValue)
+            // A catch is pinned only when both Lat and Long have a value.
+            if (_latestItem.CatchItem.Lat.HasValue && _latestItem.CatchItem.Long.HasValue)
             {
                 var position = new Position(Convert.ToDouble(_latestItem.CatchItem.Lat), Convert.ToDouble(_latestItem.CatchItem.Long));
                 var pin = new Pin

@@ -154,7 +154,7 @@ namespace AlsaNex.View.Tournament
                 }
             }
 
-            if (_catchItem.Pressure.HasValue)
+            if (_catchItem.Lat.HasValue && _catchItem.Long.HasValue)
             {
                 var position = new Position(Convert.ToDouble(_catchItem.Lat), Convert.ToDouble(_catchItem.Long));
                 var pin = new Pin
@@ -190,7 +190,7 @@ namespace AlsaNex.View.Tournament
                     }
                 }
 
-                if (catchItem.Pressure.HasValue)
+                if (catchItem.Lat.HasValue && catchItem.Long.HasValue)
                 {
                     if (_tournamentItem.TournamentType == TournamentType.MaxWeight)
                     {
@@ -251,7 +251,7 @@ namespace AlsaNex.View.Tournament
 
                 }
 
-                if (catchItem.Pressure.HasValue)
+                if (catchItem.Lat.HasValue && catchItem.Long.HasValue)
                 {
                     var pin = new Pin
                     {
