@@ -151,8 +151,8 @@ namespace AlsaNex
             else
             {
                 // While either flag is set, the current page stays instead of being replaced by
-                // the login screen.
-                if (!Settings.Default.LatestPageFaceBook && !Settings.Default.IsLastActivePageEnterRecoveryCode)
+                // the login screen; with no page yet, as at a start, the login screen is shown.
+                if (MainPage == null || !Settings.Default.LatestPageFaceBook && !Settings.Default.IsLastActivePageEnterRecoveryCode)
                 {
                     var navigationPage = new Xamarin.Forms.NavigationPage(new LoginView());
                     // Only affects iOS; the login screen never uses large titles.

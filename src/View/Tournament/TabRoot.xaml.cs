@@ -31,9 +31,10 @@ namespace AlsaNex.View.Tournament
 		protected async override void OnAppearing()
 		{
 			// Participants and tabs load only on first display, so returning to this page neither
-			// reloads them nor adds the tabs again.
+			// reloads them nor adds the tabs again, even while the first load is still running.
 			if (_firstLoad)
 			{
+				_firstLoad = false;
 				var participants = await _viewModel.GetTournamentParticipants();
 				// Stored before the tabs are built, because each tab's view model is created from
 				// this same tournament item.
@@ -44,8 +45,6 @@ namespace AlsaNex.View.Tournament
                 Children.Add(new StandingsView(new StandingsViewModel(_tournamentModel, _catchService)));
                 Children.Add(new MapView(new MapViewModel(_tournamentModel, _catchService), _tournamentModel));
                 Children.Add(new StatsView(new StatsViewModel(_tournamentModel, _catchService)));
-
-				_firstLoad = false;
 			}
 
 			base.OnAppearing();
