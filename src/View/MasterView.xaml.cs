@@ -30,7 +30,7 @@ namespace AlsaNex.View {
 
             if (Device.RuntimePlatform == "Android")
             {
-                this._navPage.BarTextColor = (Color)Application.Current.Resources["AccentColorGreen"];
+                this._navPage.BarBackgroundColor = (Color)Application.Current.Resources["AccentColorGreen"];
                 this._navPage.BarTextColor = (Color)Application.Current.Resources["BarTextColorBlack"];
             }
             else

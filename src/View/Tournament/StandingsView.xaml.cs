@@ -35,8 +35,8 @@ namespace AlsaNex.View.Tournament
         {
             if (_firstLoad)
             {
-                await _viewModel.OnAppearingAsync();
                 _firstLoad = false;
+                await _viewModel.OnAppearingAsync();
             }
 
             await GoogleAnalyticsHelper.Track("ScoreboardView");
