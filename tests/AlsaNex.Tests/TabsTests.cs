@@ -92,6 +92,25 @@ namespace AlsaNex.Tests
             Assert.Contains("(New)", Row(screen, "Pike 1200 g"));
             Assert.Contains("(New)", Row(screen, "Pike 1100 g"));
             Assert.DoesNotContain("(New)", Row(screen, "Pike 1000 g"));
+
+            for (int i = 0; i < 21; i++) Catch(bo, id, 2000 + i);
+            screen = app.Do("pull");
+            Assert.Contains("(New)", Row(screen, "Pike 2000 g"));
+            Assert.DoesNotContain("(New)", Row(screen, "Pike 1200 g"));
+        }
+
+        [Fact]
+        public void LatestAndStandingsShowACatcherWhoJoinedAfterTheTournamentOpened()
+        {
+            var id = Tournament();
+            var code = JsonDocument.Parse(app.Api(anna, HttpMethod.Get, "api/v1/tournament/user")).RootElement[0].GetProperty("InvitationCode").GetString();
+            Catch(bo, id, 1000);
+            Open(anna);
+            var dan = app.NewUser("Dan", "Ask");
+            app.Api(dan, HttpMethod.Get, "api/v2/tournament/join?invitationCode=" + code);
+            Catch(dan, id, 3000);
+            Assert.Contains("Pike 3000 g", app.Do("pull"));
+            Assert.Equal("#1 DAN ASK Pike : 3000 g", Rows(app.Do("tab Standings"))[0]);
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace AlsaNex.ViewModel.Tournament
         private readonly ICatchService _catchService;
 
         private int _lastCatchId;
+        private DateTime? _lastUpdatedItem;
 
         ObservableCollection<ImageCollectionModel> _selectedImageCollection = new ObservableCollection<ImageCollectionModel>();
 
@@ -508,7 +509,14 @@ namespace AlsaNex.ViewModel.Tournament
             var catches = await _catchService.GetTournamentCatchesAsync(TournamentModel.Id, page, pageSize);
             var latestItems = new List<LatestItem>();
             var counter = 0;
-            var lastUpdatedItem = Settings.Default.LastUpdatedItem;
+            // Page 1 moves the last-seen time, so the later pages of the same load compare with
+            // the time page 1 read.
+            if (page == 1)
+            {
+                _lastUpdatedItem = Settings.Default.LastUpdatedItem;
+            }
+
+            var lastUpdatedItem = _lastUpdatedItem;
             foreach (var item in catches)
             {
                 // A catch counts as new only once a last-seen time exists, so on the very first
@@ -516,9 +524,10 @@ namespace AlsaNex.ViewModel.Tournament
                 var isNew = lastUpdatedItem.HasValue &&
                             item.Registered.ToLocalTime() > lastUpdatedItem.Value;
 
+                // A catcher who joined after the participants were loaded is not among them.
                 var catcher = TournamentModel.Participants.FirstOrDefault(p => p.UserId == item.UserId);
 
-                latestItems.Add(new LatestItem(item, isNew, TournamentModel.PublicPositions, catcher.FacebookUserId, catcher.CustomProfileImage, TournamentModel.AdminUserId));
+                latestItems.Add(new LatestItem(item, isNew, TournamentModel.PublicPositions, catcher?.FacebookUserId, catcher?.CustomProfileImage, TournamentModel.AdminUserId));
 
                 // Only the newest catch, the first item of page 1, sets the "last seen" time.
                 // Later pages must not move it back.

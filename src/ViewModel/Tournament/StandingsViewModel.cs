@@ -153,9 +153,10 @@ namespace AlsaNex.ViewModel.Tournament
 
             foreach (var placing in standing)
             {
+                // A catcher who joined after the participants were loaded is not among them.
                 var catcher = _tournamentModel.Participants.FirstOrDefault(p => p.UserId == placing.UserId);
 
-                standings.Add(new StandingItem(placing.Nickname, placing.Count, placing.Max, placeNumber, _tournamentModel.TournamentType, catcher.FacebookUserId, _tournamentModel.FishTypeName,catcher.CustomProfileImage, placing.Top5, catcher.UserId, placing.Max - first, placing.Top5Details, _tournamentModel.IsMultipleSpecies));
+                standings.Add(new StandingItem(placing.Nickname, placing.Count, placing.Max, placeNumber, _tournamentModel.TournamentType, catcher?.FacebookUserId ?? 0, _tournamentModel.FishTypeName,catcher?.CustomProfileImage, placing.Top5, placing.UserId, placing.Max - first, placing.Top5Details, _tournamentModel.IsMultipleSpecies));
 
                 placeNumber++;
             }
