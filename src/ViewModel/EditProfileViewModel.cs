@@ -127,6 +127,14 @@ namespace AlsaNex.ViewModel
             }
 
             var un = await _catcService.UpdateProfileAsync(Firstname, Lastname, Email, _newImageArr);
+            // Null means the update failed, e.g. with no connection.
+            if (un == null)
+            {
+                ShowIndicator = false;
+                await Application.Current.MainPage.DisplayAlert(AppResources.Failed, AppResources.ConnectionError, AppResources.Ok);
+                return;
+            }
+
             // Stored name is first and last joined by one space, e.g. "Ann" and "Lee" give "Ann
             // Lee".
             Settings.Default.CurrentUserName = un.Firstname + " " + un.Lastname;
@@ -241,13 +249,17 @@ namespace AlsaNex.ViewModel
 
            // The lambda runs only when the image is first loaded, so _newImageArr is filled
            // lazily, not at pick time.
+           byte[] picked = null;
            _newImage = ImageSource.FromStream(() => {
+                // The file is released by the first load, so a later one reads the bytes it took.
+                if (picked != null) return new MemoryStream(picked);
+
                 var stream = file.GetStream();
 
                 using (MemoryStream ms = new MemoryStream())
                 {
                     stream.CopyTo(ms);
-                    _newImageArr = ms.ToArray();
+                    _newImageArr = picked = ms.ToArray();
                 }
 
                 // CopyTo left the stream at its end; rewinding lets the image loader read it from
@@ -272,6 +284,12 @@ namespace AlsaNex.ViewModel
             IsBusy = true;
 
             var model = await _catcService.GetUserProfile();
+            // Null means the profile could not be read, e.g. with no connection.
+            if (model == null)
+            {
+                IsBusy = false;
+                return;
+            }
 
             Email = model.Email;
             Firstname = model.Firstname;

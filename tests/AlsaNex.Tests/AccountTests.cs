@@ -236,5 +236,17 @@ namespace AlsaNex.Tests
             app.Do("answer OK"); // xunit waits for the alert's async void
             Assert.Equal("Edit Me", User(email).Nickname);
         }
+
+        [Fact]
+        public void EditProfileWithNoConnectionSaysSoAndStillOpens()
+        {
+            var email = app.NewUser("Edit", "Me");
+            app.LogIn(email);
+            app.Do("tap Edit my profile", "type First name Ann");
+            Assert.Contains("-- alert: Failed --\nConnection error", app.Offline("tap Save"));
+            app.Do("answer OK");
+            Assert.Equal("Edit Me", User(email).Nickname);
+            Assert.Contains("== Edit my profile ==", app.Offline("back", "tap Edit my profile"));
+        }
     }
 }

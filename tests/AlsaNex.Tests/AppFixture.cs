@@ -51,6 +51,14 @@ namespace AlsaNex.Tests
         /// <summary>Runs input lines on the screen and returns the last screen.</summary>
         public string Do(params string[] lines) => lines.Aggregate("", (_, l) => Screen.Input(l));
 
+        /// <summary>Runs input lines with the app pointed at a closed port, as with no connection; returns the last screen.</summary>
+        public string Offline(params string[] lines)
+        {
+            Environment.SetEnvironmentVariable("ALSANEX_BACKEND_URI", "http://127.0.0.1:1/");
+            try { return Do(lines); }
+            finally { Environment.SetEnvironmentVariable("ALSANEX_BACKEND_URI", BackendUri); }
+        }
+
         /// <summary>A new account on the backend, made through its sign-up path.</summary>
         public string NewUser(string first = "Anna", string last = "Berg", string password = "secret123")
         {

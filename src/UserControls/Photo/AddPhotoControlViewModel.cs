@@ -241,8 +241,13 @@ namespace AlsaNex.UserControls.Photo
                 IsBusy = true;
                 // ImageSource.FromStream is lazy, so this factory runs only when the image is
                 // loaded. The slot's byte array is set then, not when SetPhoto returns.
+                byte[] picked = null;
                 var imgSource = ImageSource.FromStream(() =>
                    {
+                       // The file is released by the first load, so a later one reads the bytes
+                       // it took.
+                       if (picked != null) return new MemoryStream(picked);
+
                        var stream = file.GetStreamWithImageRotatedForExternalStorage();
 
                        using (MemoryStream memoryStream = new MemoryStream())
@@ -251,11 +256,11 @@ namespace AlsaNex.UserControls.Photo
                            // Any position other than 1 fills slot 2.
                            if (imagePosition == 1)
                            {
-                               Image1Arr = memoryStream.ToArray();
+                               Image1Arr = picked = memoryStream.ToArray();
                            }
                            else
                            {
-                               Image2Arr = memoryStream.ToArray();
+                               Image2Arr = picked = memoryStream.ToArray();
                            }
                        }
                        // CopyTo leaves the stream at its end. Rewinding lets the image read the
