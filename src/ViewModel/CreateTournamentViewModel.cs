@@ -368,6 +368,7 @@ namespace AlsaNex.ViewModel
                 _useMultipleSpecies = value;
                 OnPropertyChanged(nameof(UseMultipleSpecies));
                 OnPropertyChanged(nameof(IsSelectFishtypeEnabled));
+                OnPropertyChanged(nameof(PickerTextColor));
             }
         }
 
@@ -465,16 +466,10 @@ namespace AlsaNex.ViewModel
             // line.
             var response = await _catcService.SaveTournamentAsync(SelectedFishType, SelectedTournamentTypeItem.Tournamenttype, TournamentName, CatchLocationVisible, CustomInvitationCode, TournamentLocked, TournamentInfoViewModel.Start, TournamentInfoViewModel.End, TournamentInfoViewModel.TournamentInformation, TournamentInfoViewModel.TournamentRules, UseMultipleSpecies);
 
-            // Removes this cached key so the personal view reloads on its next appearance, since a
-            // new tournament now exists.
-            AppCache.Instance.Delete("personalview_appearing");
-
-            await GoogleAnalyticsHelper.SendEvent("CreateTournament");
-
             // Item1 is the invitation code and Item2 an error message; an empty message means
-            // success.
+            // success, unless the code is empty too, which is a failure with no message.
             InvitationCode = response.Item1;
-            var errorMessage = response.Item2;
+            var errorMessage = string.IsNullOrEmpty(response.Item1) ? AppResources.ConnectionError : response.Item2;
 
             if (!string.IsNullOrEmpty(errorMessage))
             {
@@ -486,6 +481,12 @@ namespace AlsaNex.ViewModel
             }
             else
             {
+                // Removes this cached key so the personal view reloads on its next appearance,
+                // since a new tournament now exists.
+                AppCache.Instance.Delete("personalview_appearing");
+
+                await GoogleAnalyticsHelper.SendEvent("CreateTournament");
+
                 ShowInputField = false;
                 TournamentCreated = true;
             }

@@ -78,7 +78,7 @@ namespace AlsaNex.Tests
         }
 
         [Fact]
-        public void CustomCodeAlreadyInUseShowsItsMessageAndKeepsTheForm()
+        public void CustomCodeInUseOrNoConnectionShowsTheMessageAndKeepsTheForm()
         {
             var code = NewTournament(app.NewUser("Olle"), "Taken", t => t.CustomInvitationCode = UniqueCode());
             var email = app.NewUser();
@@ -90,6 +90,9 @@ namespace AlsaNex.Tests
             Assert.Contains("Tournament name: [Mine]", screen);
             Assert.DoesNotContain("Tournament created", screen);
             Assert.Empty(Tournaments(email));
+
+            Assert.Contains("-- alert: Failed --\nConnection error", app.Offline("type Own invitation code (optional)", "tap Save"));
+            Assert.Contains("Tournament name: [Mine]", app.Do("answer OK"));
         }
 
         [Fact]
