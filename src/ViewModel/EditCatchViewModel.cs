@@ -484,9 +484,9 @@ namespace AlsaNex.ViewModel
 
             foreach (var tournament in AllTournaments)
             {
-                // This throws if no fish type was found, for example when the stored id is missing
-                // or the list is empty.
-                if (selectedFishtype.Id == tournament.TournamentFishType.Id)
+                // No fish type is found when the stored id is missing or the list is empty; then
+                // no tournament matches.
+                if (selectedFishtype?.Id == tournament.TournamentFishType.Id)
                 {
                     AvailableTournaments.Add(tournament);
                 }
@@ -701,8 +701,11 @@ namespace AlsaNex.ViewModel
             }
             catch (Exception)
             {
-                ShowOrHideError(AppResources.SaveCatchErrorConnection);
-                success = false;
+                // A reload that fails after a stored update leaves the save a success.
+                if (!success)
+                {
+                    ShowOrHideError(AppResources.SaveCatchErrorConnection);
+                }
             }
 
             IsBusy = false;

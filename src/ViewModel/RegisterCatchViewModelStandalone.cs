@@ -614,8 +614,8 @@ namespace AlsaNex.ViewModel
             FishType selectedFishtype;
             Model.Contract.Tournament selectedTournament;
             // With no competition given, species choice falls back to the last stored species,
-            // then to the first one alphabetically. SelectedFishtype is dereferenced below, so an
-            // empty species list would throw.
+            // then to the first one alphabetically. A stored species no longer offered, or an empty
+            // species list, leaves no species selected.
             if (_tournamentId == null)
             {
                 if (Settings.Default.LatestSelectedFishtype.HasValue && !FishTypeHelper.IsMultipleSpeciesFishType(Settings.Default.LatestSelectedFishtype.Value))
@@ -633,7 +633,7 @@ namespace AlsaNex.ViewModel
                     {
                         AvailableTournaments.Add(tournament);
                     }
-                    else if (selectedFishtype.Id == tournament.TournamentFishType.Id)
+                    else if (selectedFishtype?.Id == tournament.TournamentFishType.Id)
                     {
                         AvailableTournaments.Add(tournament);
                     }
@@ -645,7 +645,7 @@ namespace AlsaNex.ViewModel
                 var hasAvailableTournament = Settings.Default.LatestSelectedTournament.HasValue && Settings.Default.LatestSelectedTournament != _myLogTournament.Id && Settings.Default.LatestSelectedTournament != _noTournamentSelected.Id;
                 if (hasAvailableTournament)
                 {
-                    var availableTournamentExist = this.AvailableTournaments.Any(t => t.TournamentFishType != null && t.TournamentFishType.Id == selectedFishtype.Id && t.Id == Settings.Default.LatestSelectedTournament);
+                    var availableTournamentExist = this.AvailableTournaments.Any(t => t.TournamentFishType != null && t.TournamentFishType.Id == selectedFishtype?.Id && t.Id == Settings.Default.LatestSelectedTournament);
                     // The DefaultPersonalLog preference takes effect only when a real competition
                     // was stored last.
                     if (DefaultPersonalLog)
@@ -689,7 +689,7 @@ namespace AlsaNex.ViewModel
                 AvailableTournaments.Insert(0, this._myLogTournament);
                 foreach (var tournament in AllTournaments)
                 {
-                    if (selectedFishtype.Id == tournament.TournamentFishType.Id)
+                    if (tournament.TournamentFishType != null && selectedFishtype?.Id == tournament.TournamentFishType.Id)
                     {
                         this.AvailableTournaments.Add(tournament);
                     }

@@ -101,12 +101,12 @@ namespace AlsaNex.ViewModel.Tournament
                 
             foreach (var stat in catchStats)
             {
-                // The label uses first name plus last-name initial, e.g. "Anna S"; an empty
-                // Lastname makes Substring throw.
+                // The label uses first name plus last-name initial, e.g. "Anna S"; an empty or
+                // missing Lastname leaves the first name alone.
                 ChartEntry countEntry = new ChartEntry(stat.FishCount)
                 {
                     Color = GetRandomColour(count),
-                    Label = stat.Catcher.Firstname + " " + stat.Catcher.Lastname.Substring(0, 1).ToUpper(),
+                    Label = (stat.Catcher.Firstname + " " + (stat.Catcher.Lastname + " ").Substring(0, 1).ToUpper()).TrimEnd(),
                     ValueLabel = stat.FishCount.ToString()
                 };
                 // Weight tournaments chart AvgWeight and length tournaments chart AvgLength, so
@@ -117,7 +117,7 @@ namespace AlsaNex.ViewModel.Tournament
                     var averageEntry = new ChartEntry(stat.AvgWeight)
                     {
                         Color = GetRandomColour(count),
-                        Label =    stat.Catcher.Firstname + " " + stat.Catcher.Lastname.Substring(0, 1).ToUpper(),
+                        Label =    (stat.Catcher.Firstname + " " + (stat.Catcher.Lastname + " ").Substring(0, 1).ToUpper()).TrimEnd(),
                         ValueLabel = ((int?)stat.AvgWeight).WeightToLocal() ?? ""
                     };
                     averageEntries.Add(averageEntry);
