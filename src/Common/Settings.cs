@@ -732,11 +732,11 @@ namespace AlsaNex.Common
             await Device.InvokeOnMainThreadAsync(()=> {
                 if (Application.Current.Properties != null && Application.Current.Properties.ContainsKey("tournamentviewed"))
                 {
-                    List<TournamentViewedSettings> storedCatches = JsonConvert.DeserializeObject<List<TournamentViewedSettings>>(Application.Current.Properties["tournamentviewed"].ToString());
+                    List<TournamentViewedSettings> viewedSettings = JsonConvert.DeserializeObject<List<TournamentViewedSettings>>(Application.Current.Properties["tournamentviewed"].ToString());
 
                     // SingleOrDefault throws if two entries share a tournament id. This method
                     // only appends an id that is not yet present, so it keeps ids unique.
-                    TournamentViewedSettings existingSetting = storedCatches.SingleOrDefault(t => t.TournamentId == tournamentId);
+                    TournamentViewedSettings existingSetting = viewedSettings.SingleOrDefault(t => t.TournamentId == tournamentId);
 
                     if (existingSetting != null)
                     {
@@ -744,10 +744,10 @@ namespace AlsaNex.Common
                     }
                     else
                     {
-                        storedCatches.Add(new TournamentViewedSettings { FishCount = fishCount, TournamentId = tournamentId });
+                        viewedSettings.Add(new TournamentViewedSettings { FishCount = fishCount, TournamentId = tournamentId });
                     }
 
-                    Application.Current.Properties["tournamentviewed"] = JsonConvert.SerializeObject(storedCatches);
+                    Application.Current.Properties["tournamentviewed"] = JsonConvert.SerializeObject(viewedSettings);
                 }
                 else
                 {

@@ -41,7 +41,7 @@ namespace AlsaNex.Tests
             Assert.Equal("11 W mph", ((decimal?)5m).WindToLocal("W"));
             Assert.Equal(283, ((int?)10).ToGram());
             Assert.Equal(30, ((int?)12).ToCentimeters());
-            Assert.Equal(35, ((int?)1000).ToPunceOunce());
+            Assert.Equal(35, ((int?)1000).ToOunce());
             Assert.Equal("12 oz", "12".WithWeightUnit());
             Assert.Equal("1020", UnitExtensions.LbAndOzToGram("2", "4"));
             Assert.Equal(System.Tuple.Create("2", "0"), ((int?)907).GramToLbsAndOz());

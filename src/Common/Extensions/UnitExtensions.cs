@@ -96,7 +96,7 @@ namespace AlsaNex.Common.Extensions
         /// Converts stored grams to whole ounces when imperial is on. Example: 1000 g becomes 35
         /// oz.
         /// </summary>
-        public static int? ToPunceOunce(this int? value)
+        public static int? ToOunce(this int? value)
         {
             if (value == null)
                 return null;
@@ -222,7 +222,7 @@ namespace AlsaNex.Common.Extensions
 
         /// <summary>
         /// Imperial splits grams into pounds and ounces. Example: 1000 g is 2.2046 lb, shown as 2
-        /// lb 4 oz.
+        /// lb 3 oz.
         /// </summary>
         public static string WeightToLocal(this int? value)
         {
@@ -271,9 +271,9 @@ namespace AlsaNex.Common.Extensions
                 oz = int.Parse(weightOz);
             }
 
-            const double Kg = 2.2046;
+            const double PoundsPerKilogram = 2.2046;
 
-            return ((int)((lb+(double)oz/16)/ Kg * 1000)).ToString();
+            return ((int)((lb+(double)oz/16)/ PoundsPerKilogram * 1000)).ToString();
         }
 
         /// <summary>
@@ -324,8 +324,8 @@ namespace AlsaNex.Common.Extensions
             if (directionDegrees == null)
                 return "";
             
-            double val = Math.Floor((double)directionDegrees.Value / 22.5 + 1);
-            var arr = new[]
+            double sector = Math.Floor((double)directionDegrees.Value / 22.5 + 1);
+            var directionKeys = new[]
             {
                 "North",
                 "North",
@@ -344,7 +344,7 @@ namespace AlsaNex.Common.Extensions
                 "NorthWest",
                 "NorthWest"
             };
-            var translateKey = arr[((int) val) % 16];
+            var translateKey = directionKeys[((int) sector) % 16];
             return PlatformCulture.GetResourceManager().GetString(translateKey) ?? string.Empty;
         }
     }
