@@ -54,7 +54,7 @@ namespace AlsaNex.Model
         {
             get
             {
-                var wind = Catch.WindSpeed == null ? string.Empty : (Catch.WindSpeed * (decimal)0.44704).Value.ToString("0.0");
+                var wind = Catch.WindSpeed == null ? string.Empty : (Catch.WindSpeed * 0.44704m).Value.ToString("0.0");
                 var clouds = Catch.Cloudiness == null ? string.Empty : GetCloudiness(Catch.Cloudiness.Value);
                 var temp = Catch.Temperature == null ? string.Empty : Catch.Temperature?.ToString("0");
                 var windDirection = Catch.WindDirection == null ? string.Empty : GetWindDirection(Catch.WindDirection.Value);
@@ -72,11 +72,11 @@ namespace AlsaNex.Model
 
         public static string GetCloudiness(decimal percentage)
         {
-            if (percentage >= (decimal)0 && percentage < (decimal)50)
+            if (percentage >= 0 && percentage < 50)
             {
                 return AppResources.Sunshine;
             }
-            else if (percentage >= (decimal)50 && percentage < (decimal)75)
+            else if (percentage >= 50 && percentage < 75)
             {
                 return AppResources.PartlyCloud;
             }

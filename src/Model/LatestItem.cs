@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Xamarin.Forms;
 using AlsaNex.Common;
+using AlsaNex.Common.Const;
 using AlsaNex.Common.Extensions;
 using AlsaNex.Common.Helpers;
 using AlsaNex.Localization;
@@ -16,7 +17,7 @@ namespace AlsaNex.Model
         bool _showWeatherInfo;
         private int _imageCollectionHeight = 400;
 
-        public LatestItem(Catch thecatch, bool isNew, bool publicPosition, long? facebookUserId, string userCustomProfileImageUrl, int? tournamentAdminId)
+        public LatestItem(Catch thecatch, bool isNew, bool publicPosition, long? facebookUserId, string userCustomProfileImage, int? tournamentAdminId)
         {
             this.Id = thecatch.Id;
             this.Title = this.GetTitle(thecatch);
@@ -29,7 +30,7 @@ namespace AlsaNex.Model
             ShowImageIcon = !string.IsNullOrEmpty(thecatch.Image);
             CatchItem = thecatch;
 
-            ImageUrl = ImageHelper.GetOtherUserProfileImageUrl(userCustomProfileImageUrl, facebookUserId, ImageHelper.ImageSize.Large);
+            ImageUrl = ImageHelper.GetOtherUserProfileImageUrl(userCustomProfileImage, facebookUserId, ImageHelper.ImageSize.Large);
             ImageCollection = new ObservableCollection<ImageCollectionModel>();
 
             if (!string.IsNullOrEmpty(thecatch.Image) || !string.IsNullOrEmpty(thecatch.Image2))
@@ -108,9 +109,9 @@ namespace AlsaNex.Model
 
             ImageCollectionHeight = height;
         }
-        private string GetRegdate(Catch weather)
+        private string GetRegdate(Catch catchItem)
         {
-            var regdate = weather.Registered.ToLocalTime();
+            var regdate = catchItem.Registered.ToLocalTime();
             var timespan = DateTime.Now.ToLocalTime().Subtract(regdate);
             if (timespan.Hours < 1 && regdate.Date == DateTime.Now.Date)
             {
@@ -124,13 +125,13 @@ namespace AlsaNex.Model
             return regdate.ToString("yyyyMMdd HH:mm");
         }
 
-        private string GetWeather(Catch weather)
+        private string GetWeather(Catch catchItem)
         {
-            var wind = weather.WindSpeed == null ? string.Empty : (weather.WindSpeed * (decimal)0.44704).Value.ToString("0.0");
-            var clouds = weather.Cloudiness == null ? string.Empty : GetCloudiness(weather.Cloudiness.Value);
-            var temp = weather.Temperature == null ? string.Empty : weather.Temperature?.ToString("0");
-            var windDirection = weather.WindDirection == null ? string.Empty : GetWindDirection(weather.WindDirection.Value);
-            var barometer = weather.Pressure == null ? string.Empty : weather.Pressure.Value.ToString("#");
+            var wind = catchItem.WindSpeed == null ? string.Empty : (catchItem.WindSpeed * 0.44704m).Value.ToString("0.0");
+            var clouds = catchItem.Cloudiness == null ? string.Empty : GetCloudiness(catchItem.Cloudiness.Value);
+            var temp = catchItem.Temperature == null ? string.Empty : catchItem.Temperature?.ToString("0");
+            var windDirection = catchItem.WindDirection == null ? string.Empty : GetWindDirection(catchItem.WindDirection.Value);
+            var barometer = catchItem.Pressure == null ? string.Empty : catchItem.Pressure.Value.ToString("#");
 
             if (string.IsNullOrEmpty(wind))
             {
@@ -140,14 +141,14 @@ namespace AlsaNex.Model
             return $"{temp}c, {wind} m/s ({windDirection}), {clouds}, {barometer} hPa";
         }
 
-        private void SetWeather(Catch weather)
+        private void SetWeather(Catch catchItem)
         {
             int cloudyLimit = 80;
             int sunnyLimit = 20;
 
-            WeatherIcon = "\uF6C4";
+            WeatherIcon = IconFontAwesome.CloudWithSun;
 
-            if (weather.WindSpeed == null)
+            if (catchItem.WindSpeed == null)
             {
                 WeatherWind = "-";
                 WeatherTemperature = "-";
@@ -157,18 +158,18 @@ namespace AlsaNex.Model
             }
 
             ShowWeatherInfo = true;
-            WeatherTemperature = UnitExtensions.TemperatureToLocal(weather.Temperature);
-            WeatherWind = UnitExtensions.WindToLocal(weather.WindSpeed * 0.44704m, UnitExtensions.WindDegreesToText(weather.WindDirection));
-            WeatherBarometer = UnitExtensions.BarometerToLocal(weather.Pressure);
+            WeatherTemperature = UnitExtensions.TemperatureToLocal(catchItem.Temperature);
+            WeatherWind = UnitExtensions.WindToLocal(catchItem.WindSpeed * 0.44704m, UnitExtensions.WindDegreesToText(catchItem.WindDirection));
+            WeatherBarometer = UnitExtensions.BarometerToLocal(catchItem.Pressure);
 
-            if (weather.Cloudiness > cloudyLimit)
+            if (catchItem.Cloudiness > cloudyLimit)
             {
-                WeatherIcon = "\uF0C2";
+                WeatherIcon = IconFontAwesome.Cloud;
             }
 
-            if (weather.Cloudiness < sunnyLimit)
+            if (catchItem.Cloudiness < sunnyLimit)
             {
-                WeatherIcon = "\uF185";
+                WeatherIcon = IconFontAwesome.Sun;
             }
         }
 
@@ -268,11 +269,11 @@ namespace AlsaNex.Model
 
         public string WeatherTemperature { get; set; }
 
-        public string WeatherWindIcon => "\uF72E";
+        public string WeatherWindIcon => IconFontAwesome.Wind;
 
         public string WeatherWind { get; set; }
 
-        public string WeatherBarometerIcon => "\uF3FD";
+        public string WeatherBarometerIcon => IconFontAwesome.Barometer;
 
         public string WeatherBarometer { get; set; }
 

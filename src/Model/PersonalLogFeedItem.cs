@@ -94,10 +94,9 @@ namespace AlsaNex.Model
             {
                 // Falls back to a fixed user id when the current user has none, so the URL is
                 // always well formed.
-                long userid = Settings.Default.CurrentUserFacebookUserId ?? 115613315608732;
+                long userid = Settings.Default.CurrentUserFacebookUserId ?? ImageHelper.FacebookTestUserId;
 
-                string accessToken = Settings.Default.LongLivedFacebookAccessToken;
-                return string.Format("{0}{1}/picture?height=35&width=35", "https://graph.facebook.com/v11.0/", userid);
+                return string.Format("{0}{1}/picture?height=35&width=35", Settings.FacebookApiBaseUrl, userid);
             }
         }
 
@@ -145,8 +144,6 @@ namespace AlsaNex.Model
         {
             get
             {
-                var builder = new StringBuilder();
-
                 // Converts miles per hour to metres per second; for example 10 mph gives 4.5 m/s.
                 string windSpeedConvertedToMeterPerSecond = CatchItem.Catch.WindSpeed == null
                     ? string.Empty
@@ -160,7 +157,7 @@ namespace AlsaNex.Model
                     ? string.Empty
                     : (CatchItem.Catch.Temperature == null ? null : CatchItem.Catch.Temperature.Value.ToString("0"));
 
-                string deg = CatchItem.Catch.WindDirection == null
+                string windDirection = CatchItem.Catch.WindDirection == null
                                 ? string.Empty
                                 : GetWindDirection(CatchItem.Catch.WindDirection.Value);
 
@@ -173,7 +170,7 @@ namespace AlsaNex.Model
 
                 // Example output: "12c, 4.5 m/s (North), Sunshine, 1013 hPa".
                 return temp + "c, "
-                       + windSpeedConvertedToMeterPerSecond + " m/s (" + deg + "), "
+                       + windSpeedConvertedToMeterPerSecond + " m/s (" + windDirection + "), "
                        + cloudiness + ", " + pressure + " hPa";
             }
         }
@@ -185,7 +182,7 @@ namespace AlsaNex.Model
             // Trailing space separates the fish name from the weight or length.
             builder.Append(CatchItem.Catch.Fishtype.ToLocalFishname() + " ");
 
-            // A comma is added only when both weight and length follow, e.g. "Pike 2 kg, 30 in".
+            // A comma is added only when both weight and length follow, e.g. "Pike 1000 g, 50 cm".
             if (CatchItem.Catch.Weight != null)
             {
                 builder.Append(CatchItem.Catch.Weight.WeightToLocal() ?? "");

@@ -22,7 +22,7 @@ namespace AlsaNex.Model
             TournamentType tournamentMode, 
             long facebookUserId, 
             string fishtype, 
-            string userCustomImageUrl, 
+            string userCustomImage, 
             List<int> topFishes, 
             int catcherId, 
             int scoreBehind,
@@ -38,10 +38,9 @@ namespace AlsaNex.Model
             CurrentPlacing = currentPlacing;
             TournamentMode = tournamentMode;
 
-            string accessToken = Settings.Default.LongLivedFacebookAccessToken;
             // Picks the user's custom image or the Facebook picture via ImageHelper, at large
             // size.
-            ImageUrl = ImageHelper.GetOtherUserProfileImageUrl(userCustomImageUrl, facebookUserId, ImageHelper.ImageSize.Large);
+            ImageUrl = ImageHelper.GetOtherUserProfileImageUrl(userCustomImage, facebookUserId, ImageHelper.ImageSize.Large);
             Fishtype = fishtype;
             TopFishes = topFishes;
             TopFishesDetailed = topFishesDetailed;
@@ -88,7 +87,7 @@ namespace AlsaNex.Model
                     {
                         StringBuilder sb = new StringBuilder();
                         // Multi-species: one line per fish type, values joined with " | ", e.g.
-                        // "Pike: 3 kg | 2 kg".
+                        // "Pike: 3000 g | 2000 g".
                         foreach (var subGrp in TopFishesDetailed.GroupBy(f => f.FishType.Id).ToList())
                         {
                             var fishname = subGrp.First().FishType.ToLocalFishname();
@@ -125,7 +124,7 @@ namespace AlsaNex.Model
                     {
                         StringBuilder sb = new StringBuilder();
                         // Always prints FishCount slots; missing or zero entries show as "-", e.g.
-                        // "3 kg | 2 kg | - ".
+                        // "3000 g | 2000 g | - ".
                         for (int i = 0; i < TournamentMode.FishCount(); i++)
                         {
                             string outValue = TopFishes.ElementAtOrDefault(i) != 0

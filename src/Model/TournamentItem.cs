@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using AlsaNex.Localization;
 using AlsaNex.Common;
+using AlsaNex.Common.Const;
 using AlsaNex.Common.Extensions;
 using AlsaNex.Model.Contract;
 using System.Diagnostics.CodeAnalysis;
@@ -69,15 +70,15 @@ namespace AlsaNex.Model
             ShowCatchBadge = NumberOfNewCatch > 0;
         }
 
-        private bool _showCatchBatch;
+        private bool _showCatchBadge;
 
         public bool ShowCatchBadge
         {
-            get { return _showCatchBatch; }
+            get { return _showCatchBadge; }
             // Always raises change, even when the value is unchanged.
             set
             {
-                _showCatchBatch = value;
+                _showCatchBadge = value;
                 OnPropertyChanged("ShowCatchBadge");
             }
         }
@@ -249,26 +250,26 @@ namespace AlsaNex.Model
             }
         }
         /// <summary>
-        /// Glyphs from an icon font; the open and closed states use different code points.
+        /// Segoe glyphs; the open and closed states use different code points.
         /// </summary>
         public string IconClosed
         {
-            get { return !IsClosed ? "\uE1F7" : "\uE1F6"; }
+            get { return !IsClosed ? IconFontsSegoe.ActiveTournament : IconFontsSegoe.ClosedTournament; }
         }
 
         public string IconPoint
         {
-            get { return "\uE1D2"; }
+            get { return IconFontsSegoe.Point; }
         }
 
         public string IconPublicPositions
         {
-            get { return PublicPositions ? "\uE1C4" : string.Empty; }
+            get { return PublicPositions ? IconFontsSegoe.Map : string.Empty; }
         }
 
         public string IconParticipants
         {
-            get { return "\uE125"; }
+            get { return IconFontsSegoe.Participant; }
         }
     }
 }
