@@ -70,17 +70,13 @@ namespace AlsaNex.Repository
 
         /// <summary>
         /// The code and email travel only in the query string, the email URL-encoded so that a '+'
-        /// or '&amp;' in it reaches the server as typed. postdata is built but never sent.
+        /// or '&amp;' in it reaches the server as typed.
         /// </summary>
         public async Task<bool> IsRecoverycodeValid(int recoveryCode, string email)
         {
             try
             {
                 var client = this.CreateClient();
-
-                var postdata = new SetPassword();
-                postdata.Email = email;
-                postdata.Recoverycode = recoveryCode;
 
                 var url = $"api/v2/user/login/validate/recoverycode?email={WebUtility.UrlEncode(email)}&recoverycode={recoveryCode}";
 
@@ -508,8 +504,7 @@ namespace AlsaNex.Repository
 
                 var url = $"api/v1/tournament/{tournamentId}/delete";
 
-                var response = await client.PutAsync(url, null).ConfigureAwait(false);
-                var sucess = response.IsSuccessStatusCode;
+                await client.PutAsync(url, null).ConfigureAwait(false);
             }
             catch (Exception)
             {
@@ -564,28 +559,28 @@ namespace AlsaNex.Repository
         {
             try
             {
-                var profile = new Tournament();
+                var tournament = new Tournament();
 
                 // With multiple species on, the fishtype argument is ignored and replaced by the
                 // helper's value.
-                profile.TournamentFishType = useMultipleSpecies ? FishTypeHelper.CreateMultipleSpeciesFishtype() : fishtype;
-                profile.TournamentType = tournamentType;
-                profile.Name = name;
-                profile.IsClosed = false;
-                profile.IsLocked = isLocked;
-                profile.CatchLocationVisible = catchlocationVisible;
+                tournament.TournamentFishType = useMultipleSpecies ? FishTypeHelper.CreateMultipleSpeciesFishtype() : fishtype;
+                tournament.TournamentType = tournamentType;
+                tournament.Name = name;
+                tournament.IsClosed = false;
+                tournament.IsLocked = isLocked;
+                tournament.CatchLocationVisible = catchlocationVisible;
                 // An empty custom code is sent as null, so an empty string is never submitted as
                 // the code.
-                profile.CustomInvitationCode = string.IsNullOrEmpty(customInvitationCode) ? null : customInvitationCode;
-                profile.StartTime = startTime;
-                profile.EndTime = endTime;
-                profile.Information = tournamentInformation;
-                profile.Rules = tournamentRules;
-                profile.IsMultipleSpecies = useMultipleSpecies;
+                tournament.CustomInvitationCode = string.IsNullOrEmpty(customInvitationCode) ? null : customInvitationCode;
+                tournament.StartTime = startTime;
+                tournament.EndTime = endTime;
+                tournament.Information = tournamentInformation;
+                tournament.Rules = tournamentRules;
+                tournament.IsMultipleSpecies = useMultipleSpecies;
 
                 var client = this.CreateClient();
 
-                var postdata = JsonConvert.SerializeObject(profile);
+                var postdata = JsonConvert.SerializeObject(tournament);
 
                 var content = new StringContent(postdata, Encoding.UTF8, "application/json");
 
@@ -620,8 +615,8 @@ namespace AlsaNex.Repository
         }
 
         /// <summary>
-        /// This count is never cleared by the methods shown. It can be up to 60 minutes stale, and
-        /// it is not refreshed after a win.
+        /// The cached count is dropped only by AppCache.Clear (at logout and on the login page). It
+        /// can be up to 60 minutes stale, and it is not refreshed after a win.
         /// </summary>
         public async Task<int> TotalWinsCount()
         {

@@ -25,9 +25,8 @@ namespace AlsaNex.Common.Helpers
                 // If no Facebook id is stored, the fixed test user id is used so a picture URL is
                 // still returned.
                 var facebookUserId = Settings.Default.CurrentUserFacebookUserId ?? FacebookTestUserId;
-                var facebookAccessToken = Settings.Default.LongLivedFacebookAccessToken;
                 // Always requests a 110 by 110 picture.
-                return $"https://graph.facebook.com/v11.0/{facebookUserId}/picture?height=110&width=110";
+                return $"{Settings.FacebookApiBaseUrl}{facebookUserId}/picture?height=110&width=110";
             }
             else
             {
@@ -44,11 +43,11 @@ namespace AlsaNex.Common.Helpers
             var imageSizeName = Enum.GetName(imageSize.GetType(), imageSize)?.ToLower();
             if (facebookUserId != null)
             {
-                return $"https://graph.facebook.com/v11.0/{facebookUserId}/picture?type={imageSizeName}";
+                return $"{Settings.FacebookApiBaseUrl}{facebookUserId}/picture?type={imageSizeName}";
             }
             else
             {
-                return $"https://graph.facebook.com/v11.0/{FacebookTestUserId}/picture?type={imageSizeName}";
+                return $"{Settings.FacebookApiBaseUrl}{FacebookTestUserId}/picture?type={imageSizeName}";
             }
         }
     }

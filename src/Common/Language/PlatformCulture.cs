@@ -37,8 +37,7 @@ namespace AlsaNex.Common.Language
             }
             // A new ResourceManager is built on every call; its base name has to match the
             // embedded resource name.
-            var resourceManager = new ResourceManager("AlsaNex.Localization.AppResources", typeof(PlatformCulture).GetTypeInfo().Assembly);
-            return resourceManager;
+            return new ResourceManager("AlsaNex.Localization.AppResources", typeof(PlatformCulture).GetTypeInfo().Assembly);
         }
 
         public PlatformCulture(string platformCultureString)
