@@ -17,7 +17,7 @@ namespace AlsaNex.View
         private readonly RegisterCatchViewModelStandalone _viewModel;
         private bool _firstLoad = true;
         private ScrollView ScrollViewReg;
-        private StackLayout GridReg;
+        private StackLayout InputStack;
         private Entry TextboxWeight;
         private Entry TextboxLbs;
         private Entry TextboxOz;
@@ -80,8 +80,8 @@ namespace AlsaNex.View
             };
             frame.SetValue(CustomFrame.CornerRadiusProperty, 15d);
 
-            GridReg = new StackLayout { Padding = new Thickness(10) };
-            Grid.SetRow(GridReg, 0);
+            InputStack = new StackLayout { Padding = new Thickness(10) };
+            Grid.SetRow(InputStack, 0);
 
             var headerLayout = new StackLayout();
             var headline = new Label
@@ -96,7 +96,7 @@ namespace AlsaNex.View
             var busyIndicator = CreateProgressBar("IsBusy");
             busyIndicator.Margin = new Thickness(10, 0, 10, 0);
             headerLayout.Children.Add(busyIndicator);
-            GridReg.Children.Add(headerLayout);
+            InputStack.Children.Add(headerLayout);
 
             var fishtypeLayout = CreateInputLayout();
             fishtypeLayout.Hint = Translate("CreateChooseFishtyp");
@@ -113,7 +113,7 @@ namespace AlsaNex.View
             fishtypePicker.SetBinding(Picker.ItemsSourceProperty, "AvailableFishtypes", BindingMode.TwoWay);
             fishtypePicker.SetBinding(IsEnabledProperty, "EnableInput");
             fishtypeLayout.InputView = fishtypePicker;
-            GridReg.Children.Add(fishtypeLayout);
+            InputStack.Children.Add(fishtypeLayout);
 
             var tournamentLayout = CreateInputLayout();
             tournamentLayout.Hint = Translate("ConnectWithChallenge");
@@ -131,7 +131,7 @@ namespace AlsaNex.View
             tournamentPicker.SetBinding(Picker.ItemsSourceProperty, "AvailableTournaments", BindingMode.TwoWay);
             tournamentPicker.SetBinding(IsEnabledProperty, "EnableInput");
             tournamentLayout.InputView = tournamentPicker;
-            GridReg.Children.Add(tournamentLayout);
+            InputStack.Children.Add(tournamentLayout);
 
             var weightLayout = CreateInputLayout();
             weightLayout.SetBinding(SfTextInputLayout.HintProperty, "WeightTextGram");
@@ -140,7 +140,7 @@ namespace AlsaNex.View
             weightLayout.SetBinding(SfTextInputLayout.HasErrorProperty, "HasWeightError");
             TextboxWeight = CreateNumericEntry(3, "WeightTextGram", "Weight");
             weightLayout.InputView = TextboxWeight;
-            GridReg.Children.Add(weightLayout);
+            InputStack.Children.Add(weightLayout);
 
             var imperialWeightLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
             imperialWeightLayout.SetBinding(IsVisibleProperty, "ShowImperialWeight");
@@ -162,7 +162,7 @@ namespace AlsaNex.View
             TextboxOz = CreateNumericEntry(3, "WeightTextOz", "WeightOz");
             ozLayout.InputView = TextboxOz;
             imperialWeightLayout.Children.Add(ozLayout);
-            GridReg.Children.Add(imperialWeightLayout);
+            InputStack.Children.Add(imperialWeightLayout);
 
             var lengthLayout = CreateInputLayout();
             lengthLayout.SetBinding(SfTextInputLayout.HintProperty, "LengthText");
@@ -171,7 +171,7 @@ namespace AlsaNex.View
             lengthLayout.SetBinding(SfTextInputLayout.HasErrorProperty, "HasLengthError");
             TextboxLength = CreateNumericEntry(4, "LengthText", "Length");
             lengthLayout.InputView = TextboxLength;
-            GridReg.Children.Add(lengthLayout);
+            InputStack.Children.Add(lengthLayout);
 
             var baitLayout = CreateInputLayout();
             baitLayout.Hint = Translate("RegEnterBait");
@@ -188,7 +188,7 @@ namespace AlsaNex.View
             TextboxBait.SetBinding(SfAutoComplete.TextProperty, "Bait");
             TextboxBait.SetBinding(SfAutoComplete.DataSourceProperty, "AvailableBaits");
             baitLayout.InputView = TextboxBait;
-            GridReg.Children.Add(baitLayout);
+            InputStack.Children.Add(baitLayout);
 
             var noteLayout = CreateInputLayout();
             noteLayout.Hint = Translate("RegEnterNote");
@@ -202,13 +202,13 @@ namespace AlsaNex.View
             TextboxNote.SetBinding(Entry.TextProperty, "Note");
             TextboxNote.SetBinding(IsEnabledProperty, "EnableInput");
             noteLayout.InputView = TextboxNote;
-            GridReg.Children.Add(noteLayout);
+            InputStack.Children.Add(noteLayout);
 
             var addPhotoControl = new AddPhotoControl();
             addPhotoControl.SetBinding(BindingContextProperty, "AddPhotoViewModel");
-            GridReg.Children.Add(addPhotoControl);
+            InputStack.Children.Add(addPhotoControl);
 
-            frame.Content = GridReg;
+            frame.Content = InputStack;
             grid.Children.Add(frame);
 
             popUpLayout = new SfPopupLayout
