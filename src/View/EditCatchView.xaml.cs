@@ -317,7 +317,7 @@ namespace AlsaNex.View
 		{
 			// ProvideValue gets a null service provider, so this only works while
 			// TranslateExtension looks the key up without using the provider.
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue (null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue (null);
 		}
 
 		/// <summary>

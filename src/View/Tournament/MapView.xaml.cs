@@ -23,7 +23,7 @@ namespace AlsaNex.View.Tournament
         private readonly MapViewModel _viewmodel;
         private readonly TournamentItem _tournamentItem;
         /// <summary>
-        /// Never assigned in the code shown, so it stays null and OnAppearing always takes the path
+        /// Never assigned, so it stays null and OnAppearing always takes the path
         /// that loads all catches.
         /// </summary>
         private readonly Catch _catchItem;
@@ -88,8 +88,7 @@ namespace AlsaNex.View.Tournament
         /// </summary>
         private void SliderMap_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            var sliderValue = e.NewValue;
-            FilterPositions((int)sliderValue);
+            FilterPositions((int)e.NewValue);
         }
 
 
@@ -134,7 +133,7 @@ namespace AlsaNex.View.Tournament
                 };
             }
 
-            await GoogleAnalyticsHelper.Track("MapView");
+            await GoogleAnalyticsHelper.Track(GoogleAnalyticsHelper.ViewTypeMapView);
 
             base.OnAppearing();
         }
@@ -349,8 +348,7 @@ namespace AlsaNex.View.Tournament
         /// </summary>
         private void Segment_SelectionChanged(object sender, Syncfusion.XForms.Buttons.SelectionChangedEventArgs e)
         {
-            var index = e.Index;
-            switch (index)
+            switch (e.Index)
             {
                 case 0:
                     MyMap.MapType = MapType.Street;
