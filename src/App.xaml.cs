@@ -161,7 +161,7 @@ namespace AlsaNex
                         .PlatformConfiguration
                         .iOSSpecific.LargeTitleDisplayMode.Never);
 
-                    if (Device.RuntimePlatform == "iOS")
+                    if (Device.RuntimePlatform == Device.iOS)
                     {
                         navigationPage.BarTextColor = (Color) Xamarin.Forms.Application.Current.Resources["AccentColorGreen"];
                         navigationPage.BarBackgroundColor = (Color) Xamarin.Forms.Application.Current.Resources[

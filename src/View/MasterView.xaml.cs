@@ -28,7 +28,7 @@ namespace AlsaNex.View {
             this._navPage.On<iOS>().SetLargeTitleDisplay(LargeTitleDisplayMode.Never);
 
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 this._navPage.BarBackgroundColor = (Color)Application.Current.Resources["AccentColorGreen"];
                 this._navPage.BarTextColor = (Color)Application.Current.Resources["BarTextColorBlack"];
@@ -109,7 +109,7 @@ namespace AlsaNex.View {
                  
             }
 
-            if (Device.RuntimePlatform == "UWP" && Device.Idiom == TargetIdiom.Desktop)
+            if (Device.RuntimePlatform == Device.UWP && Device.Idiom == TargetIdiom.Desktop)
             {
                 this.IsPresented = true;
 
@@ -156,7 +156,7 @@ namespace AlsaNex.View {
                 await _navPage.PopToRootAsync();
                 await _navPage.PushAsync(newPage);
             }
-            if (Device.RuntimePlatform == "UWP" && Device.Idiom == TargetIdiom.Desktop)
+            if (Device.RuntimePlatform == Device.UWP && Device.Idiom == TargetIdiom.Desktop)
             {
                 this.IsPresented = true;
 
@@ -172,7 +172,7 @@ namespace AlsaNex.View {
             if ((newPage.GetType() != this._navPage.CurrentPage.GetType())) {
                 await _navPage.PushAsync(newPage);
             }
-            if (Device.RuntimePlatform == "UWP" && Device.Idiom == TargetIdiom.Desktop)
+            if (Device.RuntimePlatform == Device.UWP && Device.Idiom == TargetIdiom.Desktop)
             {
                 this.IsPresented = true;
 
@@ -188,7 +188,7 @@ namespace AlsaNex.View {
             if ((newPage.GetType() != this._navPage.CurrentPage.GetType())) {
                 await _navPage.PushAsync(newPage);             
             }
-            if (Device.RuntimePlatform == "UWP" && Device.Idiom == TargetIdiom.Desktop)
+            if (Device.RuntimePlatform == Device.UWP && Device.Idiom == TargetIdiom.Desktop)
             {
                 this.IsPresented = true;
 
