@@ -22,7 +22,7 @@ namespace AlsaNex.View
 
         protected override async void OnAppearing()
         {
-            await GoogleAnalyticsHelper.Track("ForecastView");
+            await GoogleAnalyticsHelper.Track(GoogleAnalyticsHelper.ViewTypeForecast);
 
             // Loading waits for tracking to finish; if Track throws, Init never runs.
             await _viewModel.Init();

@@ -106,7 +106,7 @@ namespace AlsaNex.View.PersonalLog
                 ShowCatches();
             }
             
-            await GoogleAnalyticsHelper.Track("PersonalLogMapView");
+            await GoogleAnalyticsHelper.Track(GoogleAnalyticsHelper.ViewTypePersonalLogMapView);
 
             base.OnAppearing();
         }

@@ -31,9 +31,9 @@ namespace AlsaNex.View.PersonalLog
         {
             if (args is TappedEventArgs tappedEventArgs)
             {
-                object args1 = tappedEventArgs.Parameter;
+                object parameter = tappedEventArgs.Parameter;
 
-                if (args1 == null)
+                if (parameter == null)
                 {
                     _viewmodel.SelectedImageUrl = string.Empty;
                     _viewmodel.SelectedImageIsLandscape = true;
@@ -42,12 +42,12 @@ namespace AlsaNex.View.PersonalLog
                 {
                     // The tap parameter is bound to FishImageInfo; Item1 is the image URL, Item2
                     // and Item3 are compared as width and height.
-                    var data = args1 as Tuple<string, int?, int?>;
+                    var imageInfo = parameter as Tuple<string, int?, int?>;
 
                     // Landscape when height is below width, e.g. 1200 x 800 gives true; if either
                     // is null the lifted comparison yields false.
-                    _viewmodel.SelectedImageIsLandscape = data.Item3 < data.Item2;
-                    _viewmodel.SelectedImageUrl = data.Item1;
+                    _viewmodel.SelectedImageIsLandscape = imageInfo.Item3 < imageInfo.Item2;
+                    _viewmodel.SelectedImageUrl = imageInfo.Item1;
                     // The popup opens only for a non-null parameter; a null parameter just resets
                     // the selection to an empty URL, landscape.
                     this.imagePopop.Show(false);
@@ -70,13 +70,13 @@ namespace AlsaNex.View.PersonalLog
             // Init runs before tracking and before the base call, so the page view is recorded
             // only after Init completes.
             await _viewmodel.Init();
-            await GoogleAnalyticsHelper.Track("PersonalLogFeedView");
+            await GoogleAnalyticsHelper.Track(GoogleAnalyticsHelper.ViewTypePersonalLogFeedView);
             base.OnAppearing();
         }
 
         public async void OnDelete(object sender, EventArgs e)
         {
-            var mi = ((MenuItem)sender);
+            var menuItem = (MenuItem)sender;
 
             var confirm = await DisplayAlert(AppResources.Delete, AppResources.Confirm, AppResources.Ok, AppResources.Cancel);
             if (!confirm)
@@ -84,7 +84,7 @@ namespace AlsaNex.View.PersonalLog
                 return;
             }
 
-            await _viewmodel.DeleteCatch((int)mi.CommandParameter);
+            await _viewmodel.DeleteCatch((int)menuItem.CommandParameter);
             // Refresh after the delete so the removed catch leaves the list.
             await _viewmodel.RefreshList();
         }
@@ -98,16 +98,16 @@ namespace AlsaNex.View.PersonalLog
             }
             ViewCell viewCell = (ViewCell)sender;
 
-            var data = (viewCell.BindingContext as Model.PersonalLogFeedItem);
+            var feedItem = viewCell.BindingContext as Model.PersonalLogFeedItem;
             // Cells are recycled, so old actions are cleared before deciding whether this item may
             // be deleted.
             viewCell.ContextActions.Clear();
-            if (data != null && _viewmodel.IsPossibleToDeleteCatch(data.CatchItem.Catch.Id))
+            if (feedItem != null && _viewmodel.IsPossibleToDeleteCatch(feedItem.CatchItem.Catch.Id))
             {
-                MenuItem delete = new MenuItem { Text = AppResources.Delete, CommandParameter = data.CatchItem.Catch.Id, IsDestructive = true };
+                MenuItem delete = new MenuItem { Text = AppResources.Delete, CommandParameter = feedItem.CatchItem.Catch.Id, IsDestructive = true };
                 delete.Clicked += OnDelete;
                 viewCell.ContextActions.Add(delete);
-                MenuItem edit = new MenuItem { Text = AppResources.Edit, CommandParameter = data.CatchItem.Catch.Id };
+                MenuItem edit = new MenuItem { Text = AppResources.Edit, CommandParameter = feedItem.CatchItem.Catch.Id };
                 edit.Clicked += (o, args) => _viewmodel.EditCatch((int)((MenuItem)o).CommandParameter);
                 viewCell.ContextActions.Add(edit);
             }

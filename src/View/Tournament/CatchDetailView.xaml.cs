@@ -43,7 +43,7 @@ namespace AlsaNex.View.Tournament
 
         protected override async void OnAppearing()
         {
-            await GoogleAnalyticsHelper.Track("DetailCatchView");
+            await GoogleAnalyticsHelper.Track(GoogleAnalyticsHelper.ViewTypeDetailCatchView);
             await ShowMap();
 
             // Center map on pin

@@ -47,7 +47,7 @@ namespace AlsaNex.View.Tournament
                 AppCache.Instance.Set<string>($"latestview_{currentTournamentId}", "value", DateTime.Now.AddMinutes(3));
             }
 
-            await GoogleAnalyticsHelper.Track("LatestView");
+            await GoogleAnalyticsHelper.Track(GoogleAnalyticsHelper.ViewTypeLatestView);
 
             base.OnAppearing();
         }

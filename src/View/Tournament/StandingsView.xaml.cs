@@ -39,7 +39,7 @@ namespace AlsaNex.View.Tournament
                 await _viewModel.OnAppearingAsync();
             }
 
-            await GoogleAnalyticsHelper.Track("ScoreboardView");
+            await GoogleAnalyticsHelper.Track(GoogleAnalyticsHelper.ViewTypeScoreboard);
             base.OnAppearing();
         }
 

@@ -40,7 +40,7 @@ namespace AlsaNex.View.Tournament
 
                 }
             }
-            await GoogleAnalyticsHelper.Track("StatsView");
+            await GoogleAnalyticsHelper.Track(GoogleAnalyticsHelper.ViewTypeStatsView);
             base.OnAppearing();
         }
     }

@@ -41,7 +41,7 @@ namespace AlsaNex.View.Tournament
         protected override async void OnAppearing()
         {
             await _userDetailViewModel.OnAppearingAsync();
-            await GoogleAnalyticsHelper.Track(nameof(UserDetailView));
+            await GoogleAnalyticsHelper.Track(GoogleAnalyticsHelper.ViewTypeUserDetail);
 
 
             base.OnAppearing();
@@ -218,7 +218,7 @@ namespace AlsaNex.View.Tournament
                     .Bind(Label.TextProperty, $"{nameof(UserDetailViewModel.StandingItem)}.{nameof(Model.StandingItem.ScoreBehindDescription)}")
                     }
                 }.Column(1).Row(3));
-            var item = new Frame
+            var summaryFrame = new Frame
             {
                 BackgroundColor = Color.White,
                 CornerRadius = 7,
@@ -243,7 +243,7 @@ namespace AlsaNex.View.Tournament
                             Style = (Style)Application.Current.Resources["LabelStyleHeadline"],
                             Margin = new Thickness(5,10,0,0),
                         }.Bind(Label.TextProperty, nameof(UserDetailViewModel.HeadlineResult)),
-                        item,
+                        summaryFrame,
                         new Label
                         {
                             Style = (Style)Application.Current.Resources["LabelStyleHeadline"],
