@@ -38,15 +38,15 @@ namespace AlsaNex.Common.Analytics
                 // Platforms other than the three checked below leave the app id empty.
                 var appid = string.Empty;
 
-                if (Device.RuntimePlatform == "Android")
+                if (Device.RuntimePlatform == Device.Android)
                     appid = "Android";
 
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                     appid = "Ios";
 
                 // UWP is split by idiom: Phone counts as mobile, and every other idiom counts as
                 // desktop.
-                if (Device.RuntimePlatform == "UWP")
+                if (Device.RuntimePlatform == Device.UWP)
                 {
                     if (Device.Idiom == TargetIdiom.Phone)
                         appid = "Windows 10 Mobile";

@@ -18,7 +18,7 @@ namespace AlsaNex.Common.Helpers
         /// </summary>
         public static async Task<bool> RequestPermissions(List<Permission> permissions)
         {
-            if(Device.RuntimePlatform != "Android")
+            if(Device.RuntimePlatform != Device.Android)
             {
                 return true;
             }
