@@ -120,16 +120,16 @@ namespace AlsaNex.UserControls.Photo
         /// Only positions 1 and 2 clear a slot; any other value does nothing. Setting the
         /// ImageSource to null also raises the matching HasImage change.
         /// </summary>
-        public void DeleteAddedPhoto(int imagePostion)
+        public void DeleteAddedPhoto(int imagePosition)
         {
-            if (imagePostion == 1)
+            if (imagePosition == 1)
             {
                 this.Image1 = null;
                 this.Image1Arr = null;
                 this.Image1Height = null;
                 this.Image1Width = null;
             }
-            else if (imagePostion == 2)
+            else if (imagePosition == 2)
             {
                 this.Image2 = null;
                 this.Image2Arr = null;
@@ -138,16 +138,16 @@ namespace AlsaNex.UserControls.Photo
             }
         }
 
-        private async Task BrowsePhoto(int photoId)
+        private async Task BrowsePhoto(int imagePosition)
         {
             try
             {
-                PermissionStatus statusPhotos = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Camera);
+                PermissionStatus statusCamera = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Camera);
                 PermissionStatus statusStorage = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
 
                 // Both permissions are asked for in one request, and only when at least one is not
                 // yet granted.
-                if (statusPhotos != PermissionStatus.Granted || statusStorage != PermissionStatus.Granted)
+                if (statusCamera != PermissionStatus.Granted || statusStorage != PermissionStatus.Granted)
                 {
                     await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Camera, Permission.Storage });
                 }
@@ -175,7 +175,7 @@ namespace AlsaNex.UserControls.Photo
 
                 // The file is null when the user cancels picking, and SetPhoto ignores a null
                 // file.
-                SetPhoto(file, photoId);
+                SetPhoto(file, imagePosition);
             }
             catch
             {
@@ -192,10 +192,10 @@ namespace AlsaNex.UserControls.Photo
         {
             try
             {
-                PermissionStatus statusPhotos = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Camera);
+                PermissionStatus statusCamera = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Camera);
                 PermissionStatus statusStorage = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
 
-                if (statusPhotos != PermissionStatus.Granted || statusStorage != PermissionStatus.Granted)
+                if (statusCamera != PermissionStatus.Granted || statusStorage != PermissionStatus.Granted)
                 {
                     await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Camera, Permission.Storage });
                 }
@@ -220,12 +220,12 @@ namespace AlsaNex.UserControls.Photo
 
                 // The picture goes into the first empty slot. When both slots are full, it
                 // replaces slot 1.
-                int photoId = (!HasImage1) ?  1 : (!HasImage2) ? 2 : 1;
+                int imagePosition = (!HasImage1) ?  1 : (!HasImage2) ? 2 : 1;
 
 
                 // A cancelled capture gives a null file, and SetPhoto leaves both slots as they
                 // are.
-                SetPhoto(file,photoId);
+                SetPhoto(file,imagePosition);
 
             }
             catch

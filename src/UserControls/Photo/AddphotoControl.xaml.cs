@@ -51,8 +51,8 @@ namespace AlsaNex.UserControls.Photo
                 }
                 // The XAML gives each thumbnail's tap a CommandParameter of "1" or "2", matching
                 // its photo slot; a missing or non-numeric parameter makes this throw.
-                int number = int.Parse(tapargs.Parameter.ToString());
-                this.ViewModel.DeleteAddedPhoto(number);
+                int imagePosition = int.Parse(tapargs.Parameter.ToString());
+                this.ViewModel.DeleteAddedPhoto(imagePosition);
             }
         }
 
