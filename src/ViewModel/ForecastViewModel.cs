@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using AlsaNex.Common;
+using AlsaNex.Common.Const;
 using AlsaNex.Common.Helpers;
 using AlsaNex.Localization;
 using AlsaNex.Repository;
@@ -43,38 +44,38 @@ namespace AlsaNex.ViewModel
         public string WeatherTemperature => Forecast.Temperatur.TemperatureToLocal();
 
 
-        public string WindIcon => "\uF72E";
+        public string WindIcon => IconFontAwesome.Wind;
         public string WindText => Forecast.WindSpeedMps.WindToLocal(Forecast.WindDirectionDeg.WindDegreesToText());
 
-        public string BarometerIcon => "\uF3FD";
+        public string BarometerIcon => IconFontAwesome.Barometer;
         public string BarometerText => Forecast.Pressure.BarometerToLocal();
 
         public string WeatherIcon
         {
             get
             {
-                var sunlimit = 80;
-                var rainlimit = 20;
+                var cloudyLimit = 80;
+                var sunnyLimit = 20;
 
                 // With no result the default icon is shown without reading any weather values.
-                if(Forecast.HasResult == false) return "\uF6C4";
+                if(Forecast.HasResult == false) return IconFontAwesome.CloudWithSun;
 
 
                 // Above 80 percent cloud, rain over 0.1 picks the rain icon, otherwise cloud.
-                if (Forecast.Cloudiness > sunlimit)
+                if (Forecast.Cloudiness > cloudyLimit)
 
-                    return Forecast.RainAmount > 0.1M ? "\uF743" : "\uF0C2";
+                    return Forecast.RainAmount > 0.1M ? IconFontAwesome.CloudSunRain : IconFontAwesome.Cloud;
   
 
                 // Below 20 percent cloud, rain over 0.1 picks the rain icon, otherwise sun.
-                if (Forecast.Cloudiness < rainlimit)
+                if (Forecast.Cloudiness < sunnyLimit)
 
-                    return Forecast.RainAmount > 0.1M ? "\uF743" : "\uF185";
+                    return Forecast.RainAmount > 0.1M ? IconFontAwesome.CloudSunRain : IconFontAwesome.Sun;
 
                 if (Forecast.RainAmount != null)
-                    if (Forecast.RainAmount > 0.1M) return "\uF743";
+                    if (Forecast.RainAmount > 0.1M) return IconFontAwesome.CloudSunRain;
 
-                return "\uF6C4";
+                return IconFontAwesome.CloudWithSun;
             }
         }
 
@@ -114,9 +115,7 @@ namespace AlsaNex.ViewModel
                     return;
                 }
 
-                var prog = await _catchService.GetForecast(loc.Latitude, loc.Longitude);
-
-                Forecast = prog;
+                Forecast = await _catchService.GetForecast(loc.Latitude, loc.Longitude);
 
             }
             catch(Exception e)
