@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using AlsaNex.Common;
+using AlsaNex.Common.Helpers;
 using AlsaNex.Localization;
 using AlsaNex.Repository;
 using AlsaNex.ViewModel.Base;
@@ -20,19 +21,14 @@ namespace AlsaNex.ViewModel
     /// </summary>
     public class EditProfileViewModel : BindableViewModel
     {
-        private readonly ICatchService _catcService;
-        /// <summary>
-        /// Fallback Graph user id used for the profile picture when no Facebook user id is stored
-        /// in settings.
-        /// </summary>
-        private const long FacebookTestUserId = 115613315608732;
+        private readonly ICatchService _catchService;
         private bool _isLoaded;
         private string _firstname;
         private string _lastname;
         private string _email;
         private string _password;
         private string _repeatpassword;
-        private ICommand _subitCommand;
+        private ICommand _submitCommand;
         private ICommand _browsePhotoCommand;
         private ImageSource _newImage;
         /// <summary>
@@ -45,7 +41,7 @@ namespace AlsaNex.ViewModel
 
         public EditProfileViewModel()
         {
-            _catcService = new CatchService();
+            _catchService = new CatchService();
 
             _newImage = null;
             _newImageArr = null;
@@ -102,7 +98,7 @@ namespace AlsaNex.ViewModel
         }
 
         public ICommand SubmitCommand =>
-            _subitCommand ?? (_subitCommand = new Command(async () => await UpdateProfile()));
+            _submitCommand ?? (_submitCommand = new Command(async () => await UpdateProfile()));
 
         private async Task UpdateProfile()
         {
@@ -126,9 +122,9 @@ namespace AlsaNex.ViewModel
                 return;
             }
 
-            var un = await _catcService.UpdateProfileAsync(Firstname, Lastname, Email, _newImageArr);
+            var updatedProfile = await _catchService.UpdateProfileAsync(Firstname, Lastname, Email, _newImageArr);
             // Null means the update failed, e.g. with no connection.
-            if (un == null)
+            if (updatedProfile == null)
             {
                 ShowIndicator = false;
                 await Application.Current.MainPage.DisplayAlert(AppResources.Failed, AppResources.ConnectionError, AppResources.Ok);
@@ -137,8 +133,8 @@ namespace AlsaNex.ViewModel
 
             // Stored name is first and last joined by one space, e.g. "Ann" and "Lee" give "Ann
             // Lee".
-            Settings.Default.CurrentUserName = un.Firstname + " " + un.Lastname;
-            Settings.Default.CurrentUserCustomProfileImage = un.ProfileImageFileName;
+            Settings.Default.CurrentUserName = updatedProfile.Firstname + " " + updatedProfile.Lastname;
+            Settings.Default.CurrentUserCustomProfileImage = updatedProfile.ProfileImageFileName;
             // Clears the cached personal view flag so that view reloads with the new name and
             // picture.
             AppCache.Instance.Delete("personalview_appearing");
@@ -158,13 +154,10 @@ namespace AlsaNex.ViewModel
         {
             get
             {
-                long userId = Settings.Default.CurrentUserFacebookUserId ?? FacebookTestUserId;
-                var token = Settings.Default.LongLivedFacebookAccessToken;
-                var graphUrl = "https://graph.facebook.com/v11.0/";
+                long userId = Settings.Default.CurrentUserFacebookUserId ?? ImageHelper.FacebookTestUserId;
 
-                // Builds a 110x110 Graph picture URL; the token read above is not added to it.
-                var url = $"{graphUrl}{userId}/picture?height=110&width=110";
-                return url;
+                // Builds a 110x110 Graph picture URL, without the access token.
+                return $"{Settings.FacebookApiBaseUrl}{userId}/picture?height=110&width=110";
             }
         }
 
@@ -212,28 +205,20 @@ namespace AlsaNex.ViewModel
 
                     // Caching is off so a replaced image under the same file name is fetched
                     // again.
-                    var ci = new UriImageSource() { CachingEnabled = false, Uri = new System.Uri(imgUrl) 
-                        
-                    };
-
-                    return ci;
+                    return new UriImageSource() { CachingEnabled = false, Uri = new System.Uri(imgUrl) };
                 }
 
-                var fuid = Settings.Default.CurrentUserFacebookUserId;
+                var facebookUserId = Settings.Default.CurrentUserFacebookUserId;
 
-                if (fuid.HasValue && _newImage == null)
+                if (facebookUserId.HasValue && _newImage == null)
                 {
-                    var facebookImg = Settings.Default.LongLivedFacebookAccessToken;
-                    var graphUrl = "https://graph.facebook.com/v11.0/";
-                    var url = $"{graphUrl}{fuid}/picture?height=110&width=110";
+                    var url = $"{Settings.FacebookApiBaseUrl}{facebookUserId}/picture?height=110&width=110";
                     return new UriImageSource() { CachingEnabled = false, Uri = new System.Uri(url) };
                 }
 
                 if(_newImage == null)
                 {
-                    var facebookImg = Settings.Default.LongLivedFacebookAccessToken;
-                    var graphUrl = "https://graph.facebook.com/v11.0/";
-                    var url = $"{graphUrl}{FacebookTestUserId}/picture?height=110&width=110";
+                    var url = $"{Settings.FacebookApiBaseUrl}{ImageHelper.FacebookTestUserId}/picture?height=110&width=110";
                     return new UriImageSource() { CachingEnabled = false, Uri = new System.Uri(url) };
                 }
 
@@ -283,7 +268,7 @@ namespace AlsaNex.ViewModel
         {
             IsBusy = true;
 
-            var model = await _catcService.GetUserProfile();
+            var model = await _catchService.GetUserProfile();
             // Null means the profile could not be read, e.g. with no connection.
             if (model == null)
             {
