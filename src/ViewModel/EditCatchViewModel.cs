@@ -176,12 +176,12 @@ namespace AlsaNex.ViewModel
             get => _weight;
             set
             {
-                // When the value is empty, TryParse fails and leaves seV at 0, so the range check
+                // When the value is empty, TryParse fails and leaves grams at 0, so the range check
                 // passes and an empty value clears the field. Negative numbers parse and also
                 // pass, because only the upper bound is checked.
-                if (int.TryParse(value, out var seV) || string.IsNullOrEmpty(value))
+                if (int.TryParse(value, out var grams) || string.IsNullOrEmpty(value))
                 {
-                    if (seV < 1000000)
+                    if (grams < 1000000)
                     {
                         _weight = value;
                     }
@@ -197,9 +197,9 @@ namespace AlsaNex.ViewModel
             set
             {
                 // Same pattern as Weight, with an upper bound of 999 lbs.
-                if (int.TryParse(value, out var seV) || string.IsNullOrEmpty(value))
+                if (int.TryParse(value, out var pounds) || string.IsNullOrEmpty(value))
                 {
-                    if (seV < 1000)
+                    if (pounds < 1000)
                     {
                         _weightLbs = value;
                     }
@@ -216,9 +216,9 @@ namespace AlsaNex.ViewModel
             {
                 // Ounces are capped at 15 because 16 oz make a pound. For example, 17 is rejected
                 // and the field keeps its previous value.
-                if (int.TryParse(value, out var seV) || string.IsNullOrEmpty(value))
+                if (int.TryParse(value, out var ounces) || string.IsNullOrEmpty(value))
                 {
-                    if (seV < 16)
+                    if (ounces < 16)
                     {
                         _weightOz = value;
                     }
@@ -263,8 +263,7 @@ namespace AlsaNex.ViewModel
             {
                 // SingleOrDefault throws if two fish types share the stored id. It yields null if
                 // the stored id is no longer offered.
-                var latestSelectedFishtype = AvailableFishtypes.SingleOrDefault(f => f.Id == Settings.Default.LatestSelectedFishtype);
-                SelectedFishtype = latestSelectedFishtype;
+                SelectedFishtype = AvailableFishtypes.SingleOrDefault(f => f.Id == Settings.Default.LatestSelectedFishtype);
             }
             else
             {
@@ -445,8 +444,7 @@ namespace AlsaNex.ViewModel
             IsBusy = true;
             SelectedTournament = null;
             SelectedFishtype = null;
-            // The tournament list is emptied before SelectedFishtype is set below, so
-            // FilterTournaments returns early and the list built here is kept as is.
+            // The lists are emptied here and rebuilt below.
             AvailableTournaments.Clear();
             AvailableFishtypes.Clear();
             AllTournaments.Clear();
@@ -470,8 +468,7 @@ namespace AlsaNex.ViewModel
             FishType selectedFishtype;
             if (Settings.Default.LatestSelectedFishtype.HasValue)
             {
-                var latestSelectedFishtype = AvailableFishtypes.SingleOrDefault(f => f.Id == Settings.Default.LatestSelectedFishtype);
-                selectedFishtype = latestSelectedFishtype;
+                selectedFishtype = AvailableFishtypes.SingleOrDefault(f => f.Id == Settings.Default.LatestSelectedFishtype);
             }
             else
             {
@@ -619,17 +616,17 @@ namespace AlsaNex.ViewModel
 
             if (!string.IsNullOrEmpty(Weight))
             {
-                if (int.TryParse(Weight, out var v))
+                if (int.TryParse(Weight, out var weightValue))
                 {
-                    catchModel.WeightGrams = v;
+                    catchModel.WeightGrams = weightValue;
                 }
             }
 
             if (!string.IsNullOrEmpty(Length))
             {
-                if (int.TryParse(Length, out var v))
+                if (int.TryParse(Length, out var lengthValue))
                 {
-                    catchModel.LengthCentimeters = v;
+                    catchModel.LengthCentimeters = lengthValue;
                 }
             }
 

@@ -262,7 +262,7 @@ namespace AlsaNex.ViewModel
             {
                 // Length has no upper bound, only the integer check. Non-numeric text is
                 // discarded.
-                if (int.TryParse(value, out var lengthResult) || string.IsNullOrEmpty(value))
+                if (int.TryParse(value, out _) || string.IsNullOrEmpty(value))
                 {
                     this._length = value;
                 }
@@ -441,7 +441,6 @@ namespace AlsaNex.ViewModel
                 regCatch.HasValidPosition = false;
             }
 
-            regCatch.WeightGrams = regCatch.WeightGrams;
             regCatch.LengthCentimeters = regCatch.LengthCentimeters.ToCentimeters();
 
             // Lat and Long are set only when HasValidPosition is true, which guarantees location
@@ -669,8 +668,8 @@ namespace AlsaNex.ViewModel
             else
             {
                 // Single throws unless exactly one competition the user has matches the given id.
-                var tournamentFromCatches = AllTournaments.Single(t => t.Id == _tournamentId);
-                if (tournamentFromCatches.IsMultipleSpecies)
+                var presetTournament = AllTournaments.Single(t => t.Id == _tournamentId);
+                if (presetTournament.IsMultipleSpecies)
                 {
                     if (Settings.Default.LatestSelectedFishtype.HasValue && !FishTypeHelper.IsMultipleSpeciesFishType(Settings.Default.LatestSelectedFishtype.Value))
                     {
@@ -683,7 +682,7 @@ namespace AlsaNex.ViewModel
                 }
                 else
                 {
-                    selectedFishtype = AvailableFishtypes.SingleOrDefault(f => f.Id == tournamentFromCatches.TournamentFishType.Id);
+                    selectedFishtype = AvailableFishtypes.SingleOrDefault(f => f.Id == presetTournament.TournamentFishType.Id);
                 }
 
                 AvailableTournaments.Insert(0, this._myLogTournament);
@@ -695,7 +694,7 @@ namespace AlsaNex.ViewModel
                     }
                 }
 
-                selectedTournament = tournamentFromCatches;
+                selectedTournament = presetTournament;
             }
 
             // Setting SelectedFishtype runs FilterTournaments, which rebuilds the list, so the
