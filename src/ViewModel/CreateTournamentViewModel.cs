@@ -25,7 +25,7 @@ namespace AlsaNex.ViewModel
     {
         #region Fields
 
-        private readonly ICatchService _catcService;
+        private readonly ICatchService _catchService;
         private TournamentInfoViewModel _tournamentInfoViewModel;
         private FishType _selectedFishtype;
         private string _tournamentName;
@@ -52,7 +52,7 @@ namespace AlsaNex.ViewModel
 
         public CreateTournamentViewModel()
         {
-            _catcService = new CatchService();
+            _catchService = new CatchService();
             AvailableFishtypes = new ObservableCollection<FishType>();
             TournamentModes = new ObservableCollection<TournamentTypeItem>();
             TournamentInfoViewModel = new TournamentInfoViewModel();
@@ -74,7 +74,7 @@ namespace AlsaNex.ViewModel
 
         public async Task<IEnumerable<TournamentTypeItem>> GetTournamentModes()
         {
-            var tournamentTypes = await _catcService.GetAvailableTournamentTypes();
+            var tournamentTypes = await _catchService.GetAvailableTournamentTypes();
 
             var itemsSource = new List<TournamentTypeItem>();
 
@@ -464,7 +464,7 @@ namespace AlsaNex.ViewModel
 
             // Only the name is checked here; a null SelectedTournamentTypeItem would throw on this
             // line.
-            var response = await _catcService.SaveTournamentAsync(SelectedFishType, SelectedTournamentTypeItem.Tournamenttype, TournamentName, CatchLocationVisible, CustomInvitationCode, TournamentLocked, TournamentInfoViewModel.Start, TournamentInfoViewModel.End, TournamentInfoViewModel.TournamentInformation, TournamentInfoViewModel.TournamentRules, UseMultipleSpecies);
+            var response = await _catchService.SaveTournamentAsync(SelectedFishType, SelectedTournamentTypeItem.Tournamenttype, TournamentName, CatchLocationVisible, CustomInvitationCode, TournamentLocked, TournamentInfoViewModel.Start, TournamentInfoViewModel.End, TournamentInfoViewModel.TournamentInformation, TournamentInfoViewModel.TournamentRules, UseMultipleSpecies);
 
             // Item1 is the invitation code and Item2 an error message; an empty message means
             // success, unless the code is empty too, which is a failure with no message.
@@ -507,7 +507,7 @@ namespace AlsaNex.ViewModel
             IsBusy = true;
             AvailableFishtypes.Clear();
 
-            var availableFishtypes = await _catcService.GetAvailableFishTypesAsync();
+            var availableFishtypes = await _catchService.GetAvailableFishTypesAsync();
 
             foreach (var item in availableFishtypes)
             {
@@ -523,8 +523,7 @@ namespace AlsaNex.ViewModel
             
             var availableFishtypes = await GetAvailableFishtypes();
 
-            // An empty list returns early and leaves IsBusy at true, since GetAvailableFishtypes
-            // set it again.
+            // An empty list returns early; GetAvailableFishtypes has already cleared IsBusy.
             if (!availableFishtypes.Any()) return;
 
             var itemsSource = new List<FishType>();
@@ -567,7 +566,7 @@ namespace AlsaNex.ViewModel
             // items.
             AvailableFishtypes.Clear();
 
-            var availableFishtypes = await _catcService.GetAvailableFishTypesAsync();
+            var availableFishtypes = await _catchService.GetAvailableFishTypesAsync();
 
             IsBusy = false;
 

@@ -27,8 +27,7 @@ namespace AlsaNex.ViewModel
 
                 if (res.Status == FacebookActionStatus.Completed)
                 {
-                    var resToken = CrossFacebookClient.Current.ActiveToken;
-                    Settings.Default.ShortLivedFacebookAccessToken = resToken;
+                    Settings.Default.ShortLivedFacebookAccessToken = CrossFacebookClient.Current.ActiveToken;
                     // Listeners for "LoginCompleted" can rely on the short-lived token already
                     // being stored.
                     Settings.Default.LatestPageFaceBook = false;

@@ -12,12 +12,12 @@ namespace AlsaNex.ViewModel
     public class JoinTournamentViewModel : BindableViewModel
     {
 
-        private readonly ICatchService _catcService;
+        private readonly ICatchService _catchService;
 
 
         public JoinTournamentViewModel()
         {
-            _catcService = new CatchService();
+            _catchService = new CatchService();
         }
 
         /// <summary>
@@ -64,8 +64,7 @@ namespace AlsaNex.ViewModel
 
             if (!string.IsNullOrEmpty(InvitationCode))
             {
-                var o = await _catcService.JoinTournamentAsync(InvitationCode);
-                tournamentName = o;
+                tournamentName = await _catchService.JoinTournamentAsync(InvitationCode);
                 // Clears the cached personal view flag so that view reloads with the new
                 // tournament.
                 AppCache.Instance.Delete("personalview_appearing");

@@ -11,7 +11,7 @@ namespace AlsaNex.UserControls.TournamentDuration
     {
         public TournamentInfoUserControl()
         {
-            // Builds the XAML layout; named child elements stay null until this runs.
+            // Builds the layout in code.
             InitializeComponent();
         }
 

@@ -155,7 +155,7 @@ namespace AlsaNex.UserControls.TournamentInfo
         /// <summary>
         /// iOS gets 15 and every other platform gets 45.
         /// </summary>
-        public double ControlHeight => Device.RuntimePlatform == "iOS" ? 15 : 45;
+        public double ControlHeight => Device.RuntimePlatform == Device.iOS ? 15 : 45;
 
         /// <summary>
         /// -1 lets the box size itself to its content, while an empty box keeps the fixed platform

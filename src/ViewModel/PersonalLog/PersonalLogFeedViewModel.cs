@@ -80,8 +80,8 @@ namespace AlsaNex.ViewModel.PersonalLog
         {
             get
             {
-                var toolbarheight = Device.RuntimePlatform == Device.Android ? 50 : 0;
-                return (int)App.ScreenHeight + toolbarheight;
+                var extra = Device.RuntimePlatform == Device.Android ? 50 : 0;
+                return (int)App.ScreenHeight + extra;
             }
         }
 
@@ -89,8 +89,8 @@ namespace AlsaNex.ViewModel.PersonalLog
         {
             get
             {
-                var toolbarheight = Device.RuntimePlatform == Device.Android ? 50 : 0;
-                return (int)App.ScreenWidth + toolbarheight;
+                var extra = Device.RuntimePlatform == Device.Android ? 50 : 0;
+                return (int)App.ScreenWidth + extra;
             }
         }
 
@@ -210,7 +210,7 @@ namespace AlsaNex.ViewModel.PersonalLog
             }
 
             // The query is deferred and evaluated when the collection consumes it.
-            var items = result.Select(item =>
+            return result.Select(item =>
                 new PersonalLogFeedItem
                 {
                     Bait = item.Catch.Bait,
@@ -225,8 +225,6 @@ namespace AlsaNex.ViewModel.PersonalLog
                     ImageWidth = item.Catch.ImageWidth
 
                 });
-
-            return items;
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using AlsaNex.Common;
+using AlsaNex.Common.Const;
 using AlsaNex.Common.Extensions;
 using AlsaNex.Model;
 using AlsaNex.Model.Contract;
@@ -182,9 +183,9 @@ namespace AlsaNex.ViewModel.Tournament
 
         public ICommand ShowPopupMenuCommand => _showPopupMenuCommand ?? (_showPopupMenuCommand = new Xamarin.Forms.Command((item) =>
         {
-            var latestIndexItem = item as LatestItem;
+            var latestItem = item as LatestItem;
 
-            MessagingCenter.Send(this, "ShowLatestPopupMenu", latestIndexItem);
+            MessagingCenter.Send(this, "ShowLatestPopupMenu", latestItem);
         }));
 
         public bool ShowLockedResult
@@ -201,7 +202,7 @@ namespace AlsaNex.ViewModel.Tournament
 
         public bool ShowListview => !ShowEmptyResult && !ShowLockedResult;
 
-        public string RefreshIcon => "\ue117";
+        public string RefreshIcon => IconFontsSegoe.Refresh;
 
         /// <summary>
         /// A null value only clears the field without notifying. A real selection opens the detail
@@ -240,7 +241,7 @@ namespace AlsaNex.ViewModel.Tournament
         {
             get
             {
-                return _likeCommand ?? (_likeCommand = new Xamarin.Forms.Command<LatestItem>(async (obj) => { await SendLikeCommand(obj); }));
+                return _likeCommand ?? (_likeCommand = new Xamarin.Forms.Command<LatestItem>(async (item) => { await SendLikeCommand(item); }));
             }
         }
 
@@ -271,18 +272,18 @@ namespace AlsaNex.ViewModel.Tournament
         /// Likes are applied optimistically and at most once. Users can't like their own catch, and
         /// the local count is raised before the server call returns.
         /// </summary>
-        public async Task SendLikeCommand(LatestItem obj)
+        public async Task SendLikeCommand(LatestItem item)
         {
-            if (obj.IsCurrentUserCatch || obj.IsLikedByUser)
+            if (item.IsCurrentUserCatch || item.IsLikedByUser)
             {
                 return;
             }
 
-            obj.LikeCount += 1;
-            obj.IsLikedByUser = true;
-            obj.ShowLikeCount = true;
+            item.LikeCount += 1;
+            item.IsLikedByUser = true;
+            item.ShowLikeCount = true;
 
-            await _catchService.LikeCatch(obj.CatchItem.Id);
+            await _catchService.LikeCatch(item.CatchItem.Id);
 
         }
 

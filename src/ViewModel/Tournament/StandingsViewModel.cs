@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using AlsaNex.Common;
+using AlsaNex.Common.Const;
 using AlsaNex.Common.Extensions;
 using AlsaNex.Common.Types;
 using AlsaNex.Model;
@@ -105,7 +106,7 @@ namespace AlsaNex.ViewModel.Tournament
             set => _adUnitId = value;
         }
 
-        public string RefreshIcon => "\ue117";
+        public string RefreshIcon => IconFontsSegoe.Refresh;
 
         ICommand _refreshCommand;
 
@@ -139,7 +140,7 @@ namespace AlsaNex.ViewModel.Tournament
         {
             IsBusy = true;
 
-            var standing = (await _catchService.GetStandingAsync(_tournamentModel.Id)).ToList();
+            var placings = (await _catchService.GetStandingAsync(_tournamentModel.Id)).ToList();
 
             // Results are built in a separate list and added with one AddRange call, so the view
             // is updated once rather than once per row.
@@ -149,14 +150,14 @@ namespace AlsaNex.ViewModel.Tournament
             var placeNumber = 1;
 
             // With no standings the leader value is 0, so Max() is never called on an empty list.
-            var first = standing.Any() ? standing.Max(item => item.Max) : 0;
+            var leaderMax = placings.Any() ? placings.Max(item => item.Max) : 0;
 
-            foreach (var placing in standing)
+            foreach (var placing in placings)
             {
                 // A catcher who joined after the participants were loaded is not among them.
                 var catcher = _tournamentModel.Participants.FirstOrDefault(p => p.UserId == placing.UserId);
 
-                standings.Add(new StandingItem(placing.Nickname, placing.Count, placing.Max, placeNumber, _tournamentModel.TournamentType, catcher?.FacebookUserId ?? 0, _tournamentModel.FishTypeName,catcher?.CustomProfileImage, placing.Top5, placing.UserId, placing.Max - first, placing.Top5Details, _tournamentModel.IsMultipleSpecies));
+                standings.Add(new StandingItem(placing.Nickname, placing.Count, placing.Max, placeNumber, _tournamentModel.TournamentType, catcher?.FacebookUserId ?? 0, _tournamentModel.FishTypeName,catcher?.CustomProfileImage, placing.Top5, placing.UserId, placing.Max - leaderMax, placing.Top5Details, _tournamentModel.IsMultipleSpecies));
 
                 placeNumber++;
             }
@@ -165,14 +166,14 @@ namespace AlsaNex.ViewModel.Tournament
             // with -1 for count, max and place.
             foreach (var item in _tournamentModel.Participants.OrderBy(i => i.ToNickname()))
             {
-                if (standing.Any(r => r.UserId == item.UserId))
+                if (placings.Any(r => r.UserId == item.UserId))
                 {
                     continue;
                 }
 
                 var catcher = _tournamentModel.Participants.FirstOrDefault(p => p.UserId == item.UserId);
 
-                standings.Add(new StandingItem(item.ToNickname(), -1, -1, -1, _tournamentModel.TournamentType, catcher.FacebookUserId, _tournamentModel.FishTypeName, catcher.CustomProfileImage, new List<int>(), catcher.UserId, 0 - first, new List<FishResult>(), _tournamentModel.IsMultipleSpecies));
+                standings.Add(new StandingItem(item.ToNickname(), -1, -1, -1, _tournamentModel.TournamentType, catcher.FacebookUserId, _tournamentModel.FishTypeName, catcher.CustomProfileImage, new List<int>(), catcher.UserId, 0 - leaderMax, new List<FishResult>(), _tournamentModel.IsMultipleSpecies));
                 placeNumber++;
             }
 

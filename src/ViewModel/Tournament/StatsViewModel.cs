@@ -97,7 +97,7 @@ namespace AlsaNex.ViewModel.Tournament
 
             List<ChartEntry> countEntries = new List<ChartEntry>();
             List<ChartEntry> averageEntries = new List<ChartEntry>();
-            int count = 0;
+            int index = 0;
                 
             foreach (var stat in catchStats)
             {
@@ -105,7 +105,7 @@ namespace AlsaNex.ViewModel.Tournament
                 // missing Lastname leaves the first name alone.
                 ChartEntry countEntry = new ChartEntry(stat.FishCount)
                 {
-                    Color = GetRandomColour(count),
+                    Color = GetRandomColour(index),
                     Label = (stat.Catcher.Firstname + " " + (stat.Catcher.Lastname + " ").Substring(0, 1).ToUpper()).TrimEnd(),
                     ValueLabel = stat.FishCount.ToString()
                 };
@@ -116,7 +116,7 @@ namespace AlsaNex.ViewModel.Tournament
                 {
                     var averageEntry = new ChartEntry(stat.AvgWeight)
                     {
-                        Color = GetRandomColour(count),
+                        Color = GetRandomColour(index),
                         Label =    (stat.Catcher.Firstname + " " + (stat.Catcher.Lastname + " ").Substring(0, 1).ToUpper()).TrimEnd(),
                         ValueLabel = ((int?)stat.AvgWeight).WeightToLocal() ?? ""
                     };
@@ -126,7 +126,7 @@ namespace AlsaNex.ViewModel.Tournament
                 {
                     var averageEntry = new ChartEntry(stat.AvgLength)
                     {
-                        Color = GetRandomColour(count),
+                        Color = GetRandomColour(index),
                         Label = stat.Catcher.Name ?? "",
                         ValueLabel = ((int?)stat.AvgLength).LengthToLocal() ?? ""
                     };
@@ -137,7 +137,7 @@ namespace AlsaNex.ViewModel.Tournament
                 countEntries.Add(countEntry);
                 // The running index picks the same palette colour for a participant in both
                 // charts.
-                count++;
+                index++;
             }
 
             // New chart objects are assigned, not just new entries, so the setter raises
@@ -161,10 +161,10 @@ namespace AlsaNex.ViewModel.Tournament
         /// Indexes 0 to 6 use the fixed palette; from 7 on the colour is random, so it differs
         /// between the two charts and between refreshes. The last palette entry is never used.
         /// </summary>
-        private SKColor GetRandomColour(int count)
+        private SKColor GetRandomColour(int index)
         {
-            if (count < ColorList.Count - 1)
-                return ColorList[count];
+            if (index < ColorList.Count - 1)
+                return ColorList[index];
             // Next(250) returns 0 to 249, so no channel reaches full 255.
             return new SKColor((byte)Rand.Next(250), (byte)(Rand.Next(250)), (byte)(Rand.Next(250)));
 

@@ -28,9 +28,7 @@ namespace AlsaNex.ViewModel.Tournament
         /// </summary>
         public async Task<IEnumerable<Catcher>> GetTournamentParticipants()
         {
-            var result = await _repository.GetTournamentParticipants(_tournamentModel.Id);
-
-            return result;
+            return await _repository.GetTournamentParticipants(_tournamentModel.Id);
         }
     }
 }

@@ -57,12 +57,12 @@ namespace AlsaNex.ViewModel.Tournament
             {
                 return new Command<string>(async args =>
                 {
-                    await CopyToClipbord(args);
+                    await CopyToClipboard(args);
                 });
             }
         }
 
-        async System.Threading.Tasks.Task CopyToClipbord(string data)
+        async System.Threading.Tasks.Task CopyToClipboard(string data)
         {
             await Clipboard.SetTextAsync(data);
         }

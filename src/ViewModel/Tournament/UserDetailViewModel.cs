@@ -154,8 +154,8 @@ namespace AlsaNex.ViewModel.Tournament
             {
                 // On Android, 50 is added to the screen size. The same offset is added to the
                 // width.
-                var toolbarheight = Device.RuntimePlatform == Device.Android ? 50 : 0;
-                return (int)App.ScreenHeight + toolbarheight;
+                var extra = Device.RuntimePlatform == Device.Android ? 50 : 0;
+                return (int)App.ScreenHeight + extra;
             }
         }
 
@@ -163,8 +163,8 @@ namespace AlsaNex.ViewModel.Tournament
         {
             get
             {
-                var toolbarheight = Device.RuntimePlatform == Device.Android ? 50 : 0;
-                return (int)App.ScreenWidth + toolbarheight;
+                var extra = Device.RuntimePlatform == Device.Android ? 50 : 0;
+                return (int)App.ScreenWidth + extra;
             }
         }
 
@@ -192,11 +192,11 @@ namespace AlsaNex.ViewModel.Tournament
 
             IsBusy = true;
 
-            var participantbatch = await _catchService.GetUserTopFishes(TournamentItem.Id, StandingItem.CatcherId);
+            var topCatches = await _catchService.GetUserTopFishes(TournamentItem.Id, StandingItem.CatcherId);
 
             var items = new List<LatestItem>();
             
-            foreach (var fish in participantbatch)
+            foreach (var fish in topCatches)
             {
                 // A catch whose user is not among the participants still gets an item, with a null
                 // profile id and null image.
