@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using AlsaNex.Common;
 using AlsaNex.Common.Extensions;
 using AlsaNex.Common.Helpers;
 using AlsaNex.Model.Contract;
